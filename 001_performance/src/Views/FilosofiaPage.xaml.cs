@@ -1,0 +1,24 @@
+using performance.ViewModels;
+using Xamarin.Forms;
+
+namespace performance.Views
+{
+    public partial class FilosofiaPage : ContentPage
+    {
+        public FilosofiaPage()
+        {
+            InitializeComponent();
+            BindingContext = new FilosofiawModel();
+            // The XAML draws its own header and back buttons.
+            NavigationPage.SetHasNavigationBar(this, false);
+        }
+
+        private void HandleItemTapped(object sender, ItemTappedEventArgs e) {
+            var item = (ListView)sender;
+            // Drops the row highlight and, through the TwoWay binding, nulls the view model's
+            // SelectedItem.
+            item.SelectedItem = null;
+        }
+
+    }
+}
