@@ -2,9 +2,6 @@ namespace performance
 {
     using Plugin.Settings;
     using Rg.Plugins.Popup.Extensions;
-    using Service;
-    using Service.Helpers;
-    using Service.Notifications;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;
     using Xamarin.Forms.Xaml;
@@ -12,11 +9,6 @@ namespace performance
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
-        public App()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Order matters: later styles look up earlier keys by indexer, so moving an entry above
         /// its dependency throws at startup.

@@ -22,12 +22,8 @@ namespace performance
 {
     public partial class App : Application
     {
-        public static bool IsInternetAvailable;
-        public static bool ReloadUserToken;
         public static App CurrentApp { get; private set; }
         public static INavigation AppNavigation { get; internal set; }
-        public static bool IsGameActive;
-        public static bool LoadingVerison = false;
         public App()
         {
             InitializeComponent();

@@ -1452,14 +1452,14 @@ namespace performance.Services
         /// Convierte un objeto a un diccionario
         /// </summary>
         /// <param name="options">Objeto a convertir</param>
-        /// <param name="url">Url en caso de agregar url en el diccionario, esto se usa para 'Composite request'</param>
+        /// <param name="path">Url en caso de agregar url en el diccionario, esto se usa para 'Composite request'</param>
         /// <returns>Retorna un diccionario con el objeto</returns>
-        public IDictionary<string, string> FormOptions(Options options = null, string url = "")
+        public IDictionary<string, string> FormOptions(Options options = null, string path = "")
         {
             IDictionary<string, string> ret = new Dictionary<string, string>();
-            if (!string.IsNullOrWhiteSpace(url))
+            if (!string.IsNullOrWhiteSpace(path))
             {
-                ret.Add("url", url);
+                ret.Add("url", path);
             }
             if (options != null)
             {

@@ -6,6 +6,7 @@ using Plugin.FirebasePushNotification;
 using Plugin.FirebasePushNotification.Abstractions;
 
 using Xamarin.Forms;
+using performance.Configure;
 using performance.Helpers;
 using System.Net.Http;
 using System.Text;
@@ -143,7 +144,7 @@ namespace performance.Services
 				var serverKey = "YOUR_FCM_SERVER_KEY";
 
 				// Create the web request
-				var httpWebRequest = "https://fcm.googleapis.com/fcm/send";
+				var httpWebRequest = ServerSettings.FcmUrl;
 
 				// Create message body
 				JObject body = new JObject
@@ -220,7 +221,7 @@ namespace performance.Services
 				var serverKey = "YOUR_FCM_SERVER_KEY";
 
 				// Create the web request
-				var httpWebRequest = "https://fcm.googleapis.com/fcm/send";
+				var httpWebRequest = ServerSettings.FcmUrl;
 
 				// Create message body
 				JObject body = new JObject
@@ -290,7 +291,7 @@ namespace performance.Services
 				var serverKey = "YOUR_FCM_SERVER_KEY";
 
 				// Create the web request
-				var httpWebRequest = "https://fcm.googleapis.com/fcm/send";
+				var httpWebRequest = ServerSettings.FcmUrl;
 
 				// Builds an OR condition from the list. For example, ["topic_a","topic_b"] becomes
 				// "'topic_a' in topics || 'topic_b' in topics". Names are not prefixed or escaped,
@@ -384,7 +385,7 @@ namespace performance.Services
 				var serverKey = "YOUR_FCM_SERVER_KEY";
 
 				// Create the web request
-				var httpWebRequest = "https://fcm.googleapis.com/fcm/send";
+				var httpWebRequest = ServerSettings.FcmUrl;
 
 				// Create message body
 				JObject body = new JObject
@@ -459,7 +460,7 @@ namespace performance.Services
 				var serverKey = "YOUR_FCM_SERVER_KEY";
 
 				// Create the web request
-				var httpWebRequest = "https://fcm.googleapis.com/fcm/send";
+				var httpWebRequest = ServerSettings.FcmUrl;
 
 				// Create message body
 				JObject body = new JObject

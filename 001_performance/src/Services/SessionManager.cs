@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using performance.Configure;
 using performance.Helpers;
 using performance.Models;
 using Xamarin.Forms;
@@ -40,7 +41,7 @@ namespace performance.Services
         /// </summary>
         public async Task<string> GetToken()
         {
-            String baseUrl = "https://gateway.example/perfomance-comercial/";
+            String baseUrl = ServerSettings.BaseUrl;
 
             // Sets the base URL here as well, because GetToken is public and can be called before
             // any request method has set it.
@@ -121,7 +122,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 // BaseUrl is reassigned on every call before the token lookup and FormOptions, so
                 // each request starts from the same base whatever ran before it on the shared
@@ -157,7 +158,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -183,7 +184,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -215,7 +216,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -241,7 +242,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -267,7 +268,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -296,7 +297,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -325,7 +326,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -353,7 +354,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -378,7 +379,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -403,7 +404,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -429,7 +430,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -458,7 +459,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -498,7 +499,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -531,7 +532,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -572,7 +573,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -608,7 +609,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -636,7 +637,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -667,7 +668,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -693,7 +694,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -720,7 +721,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -747,7 +748,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -773,7 +774,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -799,7 +800,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -825,7 +826,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -863,7 +864,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -891,7 +892,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -927,7 +928,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -957,7 +958,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -993,7 +994,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1020,7 +1021,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1046,7 +1047,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1072,7 +1073,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1103,7 +1104,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1135,7 +1136,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1161,7 +1162,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1187,7 +1188,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1242,7 +1243,7 @@ namespace performance.Services
             try
             {
 
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1273,7 +1274,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 
@@ -1308,7 +1309,7 @@ namespace performance.Services
         {
             try
             {
-                String baseUrl = "https://gateway.example/perfomance-comercial/";
+                String baseUrl = ServerSettings.BaseUrl;
 
                 BaseUrl = baseUrl;
 

@@ -1,0 +1,7 @@
+namespace performance.Interfaces
+{
+    public interface IBaseUrl
+    {
+        string Get();
+    }
+}

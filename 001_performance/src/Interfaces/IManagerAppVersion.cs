@@ -1,0 +1,8 @@
+namespace performance.Interfaces
+{
+    public interface IManagerAppVersion
+    {
+        string AppVersionName();
+        string GetBuildNumber();
+    }
+}
