@@ -81,6 +81,8 @@ namespace performance
         public async static void LogOut()
         {
 
+            // Channel subscriptions are dropped first, while UserID still says who is signed in.
+            PushNotificationService.RemoveAllReceiveNotifications();
             // Session settings are wiped before any navigation, so pages that reload during
             // popping already see the user as logged out.
             AppMobileSettings.IsLogIn = false;
@@ -95,8 +97,6 @@ namespace performance
             // The level is reset to 0 rather than to an empty string because it is numeric.
             AppMobileSettings.UserNivel = 0;
 
-            // Channel subscriptions are dropped so the device stops receiving this user's pushes.
-            PushNotificationService.RemoveAllReceiveNotifications();
             DependencyService.Get<IGoogleManager>().LogOut(null);
 
             // Modals are closed first, because PopToRoot only affects the non-modal stack.
@@ -309,11 +309,13 @@ namespace performance
             // This looks at the top page of the current main page's stack, not at AppNavigation,
             // so it reflects what the user sees right now.
             var router = Current?.MainPage?.Navigation?.NavigationStack?.LastOrDefault();
-            // The home page stays put and only refreshes its online indicator.
+            // The home pages stay put and only refresh their online indicator.
             if (router is HomePage homePage)
             {
                 (router as HomePage).UpdateInternetAvailability();
             }
+            else if (router is Views.Home.HomeGuestPage guestPage)
+                guestPage.UpdateInternetAvailability();
             else
             if (!(router is GamePage) && !IsInternetAvailable)
             {
@@ -393,13 +395,11 @@ namespace performance
                         // The flag is cleared first so a pending push is consumed only once, even
                         // if building or showing it fails.
                         AppMobileSettings.NotificationNavigateToFromPush = false;
-                        // Both the notification id and the message id are read from the same
-                        // NotificationID setting.
                         string _category = AppMobileSettings.NotificationCategory,
                             _id = AppMobileSettings.NotificationID,
                             _title = AppMobileSettings.NotificationTitle,
                             _message = AppMobileSettings.NotificationMessage,
-                            _messageId = AppMobileSettings.NotificationID,
+                            _messageId = AppMobileSettings.NotificationMessageId,
                             _channelId = AppMobileSettings.NotificationChannelId,
                             _memberId = AppMobileSettings.NotificationMemberId,
                             _extra = AppMobileSettings.NotificationExtra,

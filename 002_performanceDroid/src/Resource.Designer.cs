@@ -2,6 +2,21 @@
 
 namespace performance.Droid {
     public partial class Resource {
+        public partial class Layout {
+            // aapt resource value: 0x7f030000
+            public const int Tabbar = 2130903040;
+
+            // aapt resource value: 0x7f030001
+            public const int Toolbar = 2130903041;
+
+            static Layout() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            private Layout() {
+            }
+
+        }
+
         public partial class Style {
             static Style() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -25,11 +25,6 @@ namespace FFImageLoading
             lock (_preloaded) _preloaded.Add(uri.AbsoluteUri);
         }
     }
-
-    public static class TaskParameterExtensions
-    {
-        public static void Preload(this Work.TaskParameter parameters) => parameters.Service.Preload(parameters.Path);
-    }
 }
 
 namespace FFImageLoading.Work
@@ -45,6 +40,8 @@ namespace FFImageLoading.Work
         internal ImageService Service { get; }
 
         public string Path { get; }
+
+        public void Preload() => Service.Preload(Path);
     }
 
     // A change applied to the picture once loaded; Key names it.

@@ -26,9 +26,10 @@ namespace Xamarin.Essentials
 
         public static Task OpenAsync(string uri)
         {
-            var address = new Uri(uri, UriKind.Absolute).AbsoluteUri;
-            lock (_opened) _opened.Add(address);
-            Opened?.Invoke(address);
+            if (!Uri.TryCreate(uri ?? throw new ArgumentNullException(nameof(uri)), UriKind.Absolute, out _))
+                throw new UriFormatException("Not an absolute URI: " + uri);
+            lock (_opened) _opened.Add(uri);
+            Opened?.Invoke(uri);
             return Task.CompletedTask;
         }
     }

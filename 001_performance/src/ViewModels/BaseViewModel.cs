@@ -180,7 +180,7 @@ namespace performance.ViewModels
         {
             Device.BeginInvokeOnMainThread(async () => {
                 
-                await NavigationPageHelper.Instance.ModalPopAsync();
+                await NavigationPageHelper.Instance.PopModalAsync();
 
             });
         }
@@ -262,6 +262,18 @@ namespace performance.ViewModels
 
         private Helpers.CommandExtended _openConfianzaCommand;
         public Helpers.CommandExtended OnOpenConfianzaCommand => _openConfianzaCommand ?? (_openConfianzaCommand = new Helpers.CommandExtended(ExecutenOpenConfianzaCommand));
+
+        private Helpers.CommandExtended _openReconocimientosCommand;
+        public Helpers.CommandExtended OnOpenReconocimientosCommand => _openReconocimientosCommand ?? (_openReconocimientosCommand = new Helpers.CommandExtended(ExecuteOpenReconocimientosCommand));
+
+        private Helpers.CommandExtended _openFilosofiaCommand;
+        public Helpers.CommandExtended OnOpenFilosofiaCommand => _openFilosofiaCommand ?? (_openFilosofiaCommand = new Helpers.CommandExtended(ExecuteFilosofiaCommand));
+
+        private Helpers.CommandExtended _openChatCommand;
+        public Helpers.CommandExtended OnOpenChatCommand => _openChatCommand ?? (_openChatCommand = new Helpers.CommandExtended(ExecuteChatCommand));
+
+        private Helpers.CommandExtended _openWallCommand;
+        public Helpers.CommandExtended OnOpenWallCommand => _openWallCommand ?? (_openWallCommand = new Helpers.CommandExtended(ExecuteWallCommand));
         
         async System.Threading.Tasks.Task ExecutenOpenConfianzaCommand()
         {

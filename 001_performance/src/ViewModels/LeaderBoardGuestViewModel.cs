@@ -29,6 +29,11 @@ namespace performance.ViewModels
 
         public LeaderBoardGuestViewModel()
         {
+            if (ShowUserInfo)
+            {
+                NombreApellidosCurrent = AppMobileSettings.UserName;
+                NivelCurrent = AppMobileSettings.UserNivel;
+            }
             // Started without awaiting, so the constructor returns before the request finishes.
             LoadingData();
         }
@@ -145,6 +150,13 @@ namespace performance.ViewModels
         public string ProfileImage => AppMobileSettings.UserPictureUrl;
 
         /// <summary>
+        /// The signed-in user's own row; a guest has none.
+        /// </summary>
+        public bool ShowUserInfo => !AppMobileSettings.IsLogInGuest;
+
+        public Xamarin.Forms.GridLength HeightUser => ShowUserInfo ? Xamarin.Forms.GridLength.Auto : new Xamarin.Forms.GridLength(0);
+
+        /// <summary>
         /// Null while no current name is set. An empty name makes Substring throw.
         /// </summary>
         public string FirstLetterCurrent => NombreApellidosCurrent?.Substring(0, 1)?.ToUpper();
@@ -158,6 +170,7 @@ namespace performance.ViewModels
                 {
                     _nombreApellidosCurrent = value;
                     OnPropertyChanged(nameof(NombreApellidosCurrent));
+                    OnPropertyChanged(nameof(FirstLetterCurrent));
                 }
             }
         }

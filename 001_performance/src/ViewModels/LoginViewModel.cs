@@ -13,7 +13,6 @@ using System.IO;
 using System.Net;
 using System.ComponentModel;
 using performance.Localization;
-using JsonApiSerializer.JsonApi;
 using FFImageLoading;
 
 namespace performance.ViewModels
@@ -41,6 +40,7 @@ namespace performance.ViewModels
         {
             Title = "Login";
             _PoistionCarrusel = 0;
+            LoadDataAsync();
         }
 
         public override void OnAppearing()
@@ -173,7 +173,10 @@ namespace performance.ViewModels
 
         async Task LoadDataAsync()
         {
-            var (dataTips, _) = await SessionManager.Instance.GetRecomendations();
+            var (_, dataTips, _) = await SessionManager.Instance.GetRecomendations();
+            // The carousel shows the news pictures (NewsLoaded); the about link needs a third one.
+            var (_, news, _) = await SessionManager.Instance.GetNewsList();
+            ImageList = new ObservableCollection<ImageList>(news?.Data?.Noticias?.Select(n => new ImageList { Image = n.Imagen }) ?? Enumerable.Empty<ImageList>());
         }
 
         public bool NewsLoaded => this.ImageList?.Count > 0;
@@ -458,7 +461,7 @@ namespace performance.ViewModels
             {
                 if (_email != value)
                 {
-                    _email = value.ToLower();
+                    _email = value?.ToLower();
                     OnPropertyChanged("EmailAddress");
                 }
             }

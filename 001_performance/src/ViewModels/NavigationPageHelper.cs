@@ -43,11 +43,11 @@ namespace performance.ViewModels
         }
 
         /// <summary>
-        /// Back to the home menu (signed in or guest); to the first page when there is none.
+        /// Back to the section's first screen: the home menu (signed in or guest), else the login.
         /// </summary>
         public async Task PopToRootAsync()
         {
-            if (!await PopTo(p => p is HomePage || p is HomeGuestPage))
+            if (!await PopTo(p => p is HomePage || p is HomeGuestPage || p is LoginPage))
                 await Navigation.PopToRootAsync();
         }
 

@@ -5,10 +5,8 @@ using Plugin.Settings.Abstractions;
 using performance.Configure;
 using performance.Helpers;
 using performance.Models;
-using performance.Resources;
 using performance.Services;
 using performance.Views;
-using performance.Views.Parent;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
 

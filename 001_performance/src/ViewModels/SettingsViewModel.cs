@@ -73,7 +73,7 @@ namespace performance.ViewModels
         /// <summary>
         /// Getter si el Usuario no es Guest
         /// </summary>
-        public bool IsNotGuest => !AppMobileSettings.IsLogInGuest;
+        public bool IsNotGuest => !AppMobileSettings.IsLogInGuest && !FromLogin;
         
         #endregion
         
@@ -101,7 +101,8 @@ namespace performance.ViewModels
         async Task ExecutOnLogoutCommand()
         {
             // Session flags and profile fields are cleared before navigating away, so the login
-            // screen finds no stored user.
+            // screen finds no stored user. Topics are left while UserID still allows it.
+            PushNotificationService.RemoveAllReceiveNotifications();
             AppMobileSettings.IsLogIn = false;
             AppMobileSettings.IsLogInGuest = false;
             AppMobileSettings.IsGoogleLogin = false;

@@ -5,10 +5,7 @@ using Plugin.Settings;
 using performance.Models;
 using Xamarin.Forms;
 using performance.Views;
-using performance.Views.Parent;
-using Acr.UserDialogs;
 using Plugin.FirebasePushNotification;
-using performance.Resources;
 using System.Runtime.CompilerServices;
 
 namespace performance.ViewModels

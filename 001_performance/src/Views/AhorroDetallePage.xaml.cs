@@ -1,8 +1,6 @@
 using Plugin.Settings;
 using performance.Helpers;
 using performance.Models;
-using performance.Models.Settings;
-using performance.Resources;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using System;
@@ -53,6 +51,10 @@ namespace performance.Views
             }
         }
 
+        /// <summary>
+        /// The carousel's current offer.
+        /// </summary>
+        public int Position { get; set; }
 
         /// <summary>
         /// Closing is marshalled to the main thread because popup removal touches the UI.

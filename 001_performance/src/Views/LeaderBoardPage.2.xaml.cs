@@ -5,10 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace performance.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LeaderBoardPage : ContentPage
     {
-        public LeaderBoardPage() => InitializeComponent();
+        private object LoadLeaderBoardItemTemplate() => CreateLeaderBoardItemTemplate().CreateContent();
 
         private DataTemplate CreateLeaderBoardItemTemplate()
         {

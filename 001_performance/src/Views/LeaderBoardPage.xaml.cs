@@ -17,6 +17,13 @@ namespace performance.Views
         public LeaderBoardPage()
         {
             InitializeComponent();
+            BindingContext = new LeaderBoardGuestViewModel();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            (BindingContext as LeaderBoardGuestViewModel)?.OnAppearing();
         }
 
         private static T StaticResource<T>(string key)

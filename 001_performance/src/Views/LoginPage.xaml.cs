@@ -13,5 +13,11 @@ namespace performance.Views
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = new LoginViewModel();
         }
+
+        protected override bool OnBackButtonPressed()
+        {
+            // Like the home pages, the first screen of its section keeps the user on it.
+            return true;
+        }
     }
 }

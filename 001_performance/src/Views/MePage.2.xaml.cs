@@ -4,68 +4,60 @@ using performance.ViewModels;
 using performance.Interfaces;
 using performance.Helpers;
 using Plugin.Settings;
-using performance.ServicesLoginManual;
 using performance.Models;
-using Rg.Plugins.Popup.Services;
-using performance.Popups;
 
 namespace performance.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MePage : ContentPage
     {
-        public MePage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
-        /// Runs on every appearance, so the page is refilled from the stored signed-in user each
-        /// time it is shown.
+        /// Runs on every appearance, so the page is refilled from the profile the view model loads
+        /// each time it is shown.
         /// </summary>
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
-            User user = HelpPreferences.Instance.GetLoggedUserData();
+            MeViewModel user = BindingContext as MeViewModel;
+            if (!await user.LoadProfileAsync())
+                return;
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => 
             {
                 // Badges fill slots in order; each earned badge shows its image and clears the
                 // lock over that slot. Slots past the badge count keep their lock.
-                if (user.progress.badges.Count >= 1)
+                if (user.Badges.Count >= 1)
                 {
-                    firstImage.Source = user.progress.badges[0].badge.image;
+                    firstImage.Source = user.Badges[0].Imagen;
                     candado1.Source = null;
                 }
-                if (user.progress.badges.Count >= 2)
+                if (user.Badges.Count >= 2)
                 {
-                    secondImage.Source = user.progress.badges[1].badge.image;
+                    secondImage.Source = user.Badges[1].Imagen;
                     candado2.Source = null;
                 }
-                if (user.progress.badges.Count >= 3)
+                if (user.Badges.Count >= 3)
                 {
-                    thirdImage.Source = user.progress.badges[2].badge.image;
+                    thirdImage.Source = user.Badges[2].Imagen;
                     candado3.Source = null;
                 }
-                if (user.progress.badges.Count >= 4)
+                if (user.Badges.Count >= 4)
                 {
-                    fourthImage.Source = user.progress.badges[3].badge.image;
+                    fourthImage.Source = user.Badges[3].Imagen;
                     candado4.Source = null;
                 }
                 // Only the first five badges are shown; with more than five, the fifth slot stays
                 // locked because this test needs exactly five.
-                if (user.progress.badges.Count == 5)
+                if (user.Badges.Count == 5)
                 {
-                    fifthImage.Source = user.progress.badges[4].badge.image;
+                    fifthImage.Source = user.Badges[4].Imagen;
                     candado5.Source = null;
                 }
-                userProfileImage.Source = user.profile_image;
+                userProfileImage.Source = user.Usuario.Imagen;
                 // Each appearance adds another circle transformation, so the list grows on every
                 // visit.
                 userProfileImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
-                // Expects at least one charging point image with two thumbnails and at least one
-                // area image.
-                areaImage.Source = user.charging_point_images[0].thumbnails[1];
+                // The area picture and the picture of the current rank.
+                areaImage.Source = user.Usuario.ImagenArea;
                 areaImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
-                levelImage.Source = user.progress.area_images[0].image;
+                levelImage.Source = user.Usuario.RangoActual?.Imagen;
                 levelImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
             });
         }

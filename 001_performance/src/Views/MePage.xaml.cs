@@ -20,6 +20,7 @@ namespace performance.Views
 
         private void Handle_InitLevel(UserNivel nivel)
         {
+            InitPage(nivel);
         }
 
         private void Handle_Error(object sender, FFImageLoading.Forms.CachedImageEvents.ErrorEventArgs e)

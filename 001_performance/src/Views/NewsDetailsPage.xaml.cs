@@ -13,7 +13,7 @@ namespace performance.Views
         public NewsDetailsPage(Noticia newsItem)
         {
             ///esconder el navigation bar
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
             // Supplies every binding the XAML uses, including IsNotGuest and both commands.
             BindingContext = new NewsDetailsViewModel(newsItem);

@@ -1,5 +1,4 @@
 using performance.ViewModels;
-using performance.Views.ModalsPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

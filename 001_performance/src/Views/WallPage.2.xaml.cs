@@ -2,25 +2,13 @@ using Plugin.FirebasePushNotification;
 using performance.Converters;
 using performance.Effects;
 using performance.Helpers;
-using performance.Resources.i18n;
 using performance.Views.Wall;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Extended;
 using Xamarin.Forms.Xaml;
 
 namespace performance.Views {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class WallPage : ContentPage {
-        public WallPage () {
-            InitializeComponent ();
-            Device.SetFlags (new [] {
-                "CarouselView_Experimental",
-                "Shapes_Experimental",
-                "AppTheme_Experimental"
-                });
-        }
-
         private void InitializeComponent () {
             // Local helper that reads a shared style or color from the application resources. A
             // missing key throws KeyNotFoundException and a value of the wrong type throws
@@ -30,6 +18,9 @@ namespace performance.Views {
             // This is set before the template loaders are created, so anything reached through it
             // during template loading already points at this page.
             wallListPage = this;
+            var nameScope = new Xamarin.Forms.Internals.NameScope ();
+            Xamarin.Forms.Internals.NameScope.SetNameScope (this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope) nameScope).RegisterName ("wallListPage", wallListPage);
 
             var resources = new ResourceDictionary ();
             resources.Add ("boolInverseConverter", new BoolInverseConverter ());
@@ -235,6 +226,7 @@ namespace performance.Views {
             // Asks for more items while the user scrolls toward the end of the list. It only does
             // so when the bound List supports incremental loading.
             wallList.Behaviors.Add (new InfiniteScrollBehavior ());
+            wallList.ItemTapped += HandleItemTapped;
 
             var footerLayout = new StackLayout {
                 Padding = new Thickness (6),
@@ -328,6 +320,7 @@ namespace performance.Views {
             // there, not from this control.
             entryText.SetBinding (Editor.TextProperty, "PublishText");
             entryText.Effects.Add (new BorderlessEditorEffect ());
+            entryText.Focused += Handle_Focused;
             // Every platform gets the same margin, 7 on the left and 5 on the right, which keeps
             // the text clear of the rounded border.
             entryText.Margin = new OnPlatform<Thickness> {

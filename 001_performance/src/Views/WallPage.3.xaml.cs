@@ -11,7 +11,7 @@ namespace performance.Views
 {
     public partial class WallPage : ContentPage
     {
-        private sealed partial class eh
+        private sealed partial class PublicationTemplateLoader
         {
             /// <summary>
             /// Builds one feed card cell from scratch; each call returns a fresh view tree with its
@@ -462,6 +462,11 @@ namespace performance.Views
                 deleteButton.Aspect = Aspect.AspectFit;
                 deleteButton.Margin = new Thickness(0, 10, 20, 0);
                 deleteStack.Children.Add(deleteButton);
+                // "…" under the trash opens the page's edit/delete menu for this post.
+                var dotsButton = new ImageButton { Source = ImageSource.FromFile("dots"), BackgroundColor = Color.Transparent, HorizontalOptions = LayoutOptions.End, WidthRequest = 20, HeightRequest = 20, Margin = new Thickness(0, 0, 20, 0) };
+                dotsButton.SetBinding(ImageButton.CommandParameterProperty, new Binding("."));
+                dotsButton.Clicked += root.Handle_Clicked_OnDots;
+                deleteStack.Children.Add(dotsButton);
                 // Added after contentStack in the same grid cell, so it is drawn on top of the
                 // header and receives taps there first.
                 cardGrid.Children.Add(deleteStack);

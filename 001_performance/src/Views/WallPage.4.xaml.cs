@@ -9,7 +9,7 @@ namespace performance.Views
 {
     public partial class WallPage : ContentPage
     {
-        private sealed partial class WallItemTemplate
+        private sealed partial class RecognitionTemplateLoader
         {
             internal object LoadDataTemplate()
             {

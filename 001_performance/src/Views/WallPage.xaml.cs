@@ -1,4 +1,3 @@
-using Acr.UserDialogs;
 using performance.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -14,9 +13,18 @@ namespace performance.Views
         private List<string> _listItemsPopupMenu;
         public Action ShowPopupMenu;
         private PopupMenu _popupmenu;
+        private Editor entryText;
+        private StackLayout bottomView;
+        private WallPage wallListPage;
+
         public WallPage()
 		{
 			InitializeComponent();
+            Device.SetFlags (new [] {
+                "CarouselView_Experimental",
+                "Shapes_Experimental",
+                "AppTheme_Experimental"
+                });
             // The handler must be attached after the view model is set, because focus requests
             // arrive through its FocusTextPublication event.
             BindingContext = new WallViewModel();
@@ -81,6 +89,20 @@ namespace performance.Views
         private void Handle_FocusTextPublication()
         {
             entryText.Focus();
+        }
+
+        // The two card builders (WallPage.3 and WallPage.4) get the page and its resources from
+        // the loaders InitializeComponent sets up.
+        private sealed partial class PublicationTemplateLoader
+        {
+            internal WallPage root;
+            internal object[] parentValues;
+        }
+
+        private sealed partial class RecognitionTemplateLoader
+        {
+            internal WallPage root;
+            internal object[] parentValues;
         }
     }
 }

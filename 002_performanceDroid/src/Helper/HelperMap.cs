@@ -522,7 +522,7 @@ namespace performance.Droid.Helper
                     return null;
 
                 string keyId = dataSnapshot.Key;
-                string nombre = dataSnapshot.Child("conversationname")?.GetValue(true)?.ToString();
+                string nombre = dataSnapshot.Child(isChannel ? "nombre" : "conversationname")?.GetValue(true)?.ToString();
                 string lastmessage = dataSnapshot.Child("lastmessage")?.GetValue(true)?.ToString();
                 string messagetype = dataSnapshot.Child("messagetype")?.GetValue(true)?.ToString();
                 string userid = dataSnapshot.Child("userid")?.GetValue(true)?.ToString();

@@ -1,7 +1,8 @@
 using Android.Content.PM;
 using Android.OS;
 using performance.Interfaces;
-using Xamarin.Essentials;
+
+[assembly: Xamarin.Forms.Dependency(typeof(performance.Droid.Services.ManagerAppVersion))]
 
 namespace performance.Droid.Services
 {

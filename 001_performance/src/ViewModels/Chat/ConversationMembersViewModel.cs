@@ -30,6 +30,8 @@ namespace performance.ViewModels.Chat
         }
         #endregion
         #region BindingProperties
+        public bool ShowBackButton => true;
+        public object SelectedItem { get; set; }
         public string Participantes 
         {   
             get => _participantes;

@@ -5,15 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace performance.Views.Chat
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Chat11Page : ContentPage
     {
-        
-        public Chat11Page()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the cell template for a message the user sent. Each item must expose Message,
         /// Time, ContentType and WallPublicationId.

@@ -3,15 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace performance.Views.Chat
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/Chat/Chat11Page.xaml")]
     public partial class Chat11Page : ContentPage
     {
-        public Chat11Page()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks in the page's own resources first, then the application's. A key missing from both
         /// makes the application indexer throw, and so does a cast at the call site if the value

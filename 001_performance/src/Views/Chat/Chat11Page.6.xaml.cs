@@ -1,8 +1,7 @@
-using performance.Model;
-using performance.ViewModel;
+using performance.Models;
+using performance.ViewModels.Chat;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using performance.Common;
 
 namespace performance.Views.Chat
 {
@@ -13,6 +12,7 @@ namespace performance.Views.Chat
         {
 
             InitializeComponent();
+            LoadTemplates();
             ChatViewModel _view = new ChatViewModel();
            
             _view.CurrentPage = this;

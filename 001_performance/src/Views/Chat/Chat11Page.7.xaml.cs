@@ -1,28 +1,14 @@
 using System;
-using Plugin.Permissions;
-using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Services;
 using performance.Helpers;
-using performance.Helpers.Callbacks;
-using performance.Helpers.DataHelpers;
-using performance.Helpers.FileManagment;
-using performance.Helpers.HelperModels;
-using performance.Helpers.ServiceHelper;
-using performance.Helpers.UploadHelper;
-using performance.Helpers.ValidationHelpers;
-using performance.Helpers.ViewsHelpers;
 using performance.Models;
-using performance.Resources;
 using performance.Services;
 using performance.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using XamForms.Controls;
 
 namespace performance.Views.Chat {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class Chat11Page : ContentPage
 	{
 		 /// <summary>
@@ -38,11 +24,9 @@ namespace performance.Views.Chat {
         {
               
             var roomId = ((MenuItem)sender).CommandParameter.ToString();
-             // The route is the settings URL, then Screen.SplitChar, then the room id.
-             await Shell.Current.GoToAsync(RoutsHelper.ChatChatSetting11Url+Screen.SplitChar+roomId);
+             // The app has no Shell routes; the room's settings are its members page.
+             await ViewModels.NavigationPageHelper.Instance.PushModalAsync(new ConversationMembersPage(new UserConversation { Id = roomId }), true);
         }
 		 }
-        public Chat11Page ()
-		{ }
     }
 }

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace performance.Views.Chat
 {
-    [XamlFilePath("Views/Chat/Chat11Page.xaml")]
     public partial class Chat11Page : ContentPage
     {
         /// <summary>

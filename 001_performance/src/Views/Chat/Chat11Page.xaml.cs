@@ -27,6 +27,7 @@ namespace performance.Views.Chat
         public Chat11Page(UserConversation userConversation)
         {
             InitializeComponent();
+            LoadTemplates();
             ChatWithUser = userConversation.UserId;
             BindingContext = new Chat11ViewModel(userConversation);
             NavigationPage.SetHasNavigationBar(this, false);
@@ -45,6 +46,7 @@ namespace performance.Views.Chat
         public Chat11Page(string userid)
         {
             InitializeComponent();
+            LoadTemplates();
             ChatWithUser = userid;
             BindingContext = new Chat11ViewModel(userid);
             NavigationPage.SetHasNavigationBar(this, false);
@@ -56,6 +58,18 @@ namespace performance.Views.Chat
 
                 this.SubcribeMessagerCenter();
             }
+        }
+
+        /// <summary>
+        /// The XAML leaves these message templates and the day header empty; the cells are built in code.
+        /// </summary>
+        private void LoadTemplates()
+        {
+            var selector = (ChatTemplateSelector)Resources["chatTemplateSelector"];
+            selector.OutgoingMessageTemplate = ImagesCircular();
+            selector.OutgoingImageTemplate = new DataTemplate(CreateOutgoingImageCell);
+            selector.IncomingImageTemplate = new DataTemplate(new IncomingMessageTemplate(this).LoadDataTemplate);
+            listMessages.GroupHeaderTemplate = new DataTemplate(CreateHeadingCell);
         }
 
         void Handle_Refreshing(object sender, EventArgs e)

@@ -160,6 +160,10 @@ namespace performance.Views.Chat {
             listMessages.SetBinding(ListView.RefreshCommandProperty, "RefreshMessagesCommand");
             listMessages.SetBinding(ListView.IsRefreshingProperty, "IsMessagesRefreshing");
             mainGrid.Children.Add(listMessages);
+            // The cells look listMessages up by name through the page (ChatPage.4).
+            var nameScope = new Xamarin.Forms.Internals.NameScope();
+            Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
+            ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("listMessages", listMessages);
 
             // Input bar
             var inputGrid = new Grid {
@@ -209,7 +213,7 @@ namespace performance.Views.Chat {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 HorizontalTextAlignment = TextAlignment.Start,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
-                Style = (Style)GetStaticResource("PoppinsRegularFontFamily"),
+                Style = (Style)GetStaticResource("PoppinsRegularFont"),
                 FontSize = 15,
                 Keyboard = Keyboard.Chat,
                 Placeholder = "Escribe un mensaje",

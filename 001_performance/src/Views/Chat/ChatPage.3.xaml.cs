@@ -1,11 +1,6 @@
 using performance.Helpers;
 using performance.Models;
-using performance.Repository;
-using performance.Services.API;
-using performance.Services.Notification;
-using performance.Services.Settings;
 using performance.ViewModels;
-using performance.ViewModels.Home;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -14,6 +9,8 @@ namespace performance.Views.Chat
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
+        private object LoadOutgoingMessageTemplate() => CreateOutgoingMessageTemplate().CreateContent();
+
         /// <summary>
         /// Builds the cell for one outgoing message; each cell binds to an item exposing Message,
         /// Time, ContentType and WallPublicationId.

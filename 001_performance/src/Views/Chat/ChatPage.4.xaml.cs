@@ -6,8 +6,12 @@ namespace performance.Views.Chat
 {
 	public partial class ChatPage : ContentPage
 	{
+		private object LoadOutgoingImageTemplate() => new ey { parentValues = new object[] { this } }.LoadDataTemplate();
+
 		private sealed partial class ey
 		{
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Builds one outgoing picture-message cell, the code form of a DataTemplate. Each cell
 			/// gets its own name scope, so "sharedImage" can repeat across cells without clashing.

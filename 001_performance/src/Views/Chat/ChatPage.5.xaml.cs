@@ -9,8 +9,12 @@ namespace performance.Views.Chat
 {
     public partial class ChatPage : ContentPage
     {
+        private object LoadIncomingMessageTemplate() => new ez { parentValues = new object[] { this } }.LoadDataTemplate();
+
         private sealed partial class ez
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var viewCell = new ViewCell();

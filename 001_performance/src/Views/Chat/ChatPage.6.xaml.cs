@@ -1,11 +1,9 @@
 using performance.ViewModels;
 using System.Timers;
-using performance.SelectTemplates;
 using performance.Models;
 using Xamarin.Forms;
 using Plugin.Media;
 using performance.Services;
-using performance.Behaviors;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using FFImageLoading.Forms;
@@ -24,10 +22,7 @@ namespace performance.Views.Chat
     }
     public partial class ChatPage : ContentPage
     {
-        public ChatPage()
-        {
-            InitializeComponent();
-        }
+        private object LoadIncomingImageTemplate() => CreateIncomingMessageTemplate().CreateContent();
 
         /// <summary>
         /// Looks in the page's own resources first, then falls back to the application's. A key

@@ -5,6 +5,8 @@ using System;
 using System.Linq;
 using performance.Models;
 using performance.ViewModels;
+using Application = Xamarin.Forms.Application;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace performance.Views.Chat
 {

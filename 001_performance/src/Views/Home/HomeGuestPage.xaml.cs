@@ -1,7 +1,5 @@
 using performance.Helpers;
-using performance.Services.Implementations;
 using performance.ViewModels;
-using performance.ViewModels.Game;
 using Plugin.Connectivity;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using performance.ObservableObjects;
 using performance.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using Network.Api.TagDtos;
 using performance.Controls;
 using performance.Helpers;
 using performance.ViewModels;

@@ -6,6 +6,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Page = Xamarin.Forms.Page;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using Application = Xamarin.Forms.Application;
 
 namespace performance.Views.Wall {
 	public partial class ViewPublicationPage : ContentPage {

@@ -12,6 +12,7 @@ namespace performance.Views.Wall {
     public partial class WallDetailPage {
 
         private sealed partial class em {
+            internal object[] parentValues;
 
             internal object LoadDataTemplate() {
                 ViewCell cell = new ViewCell();

@@ -1,3 +1,4 @@
+using performance.Models;
 using Xamarin.Forms;
 
 namespace performance.Views.Wall
@@ -9,9 +10,8 @@ namespace performance.Views.Wall
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            // Every item gets this template regardless of type or container; null if the property
-            // is unset.
-            return PublicationTemplate;
+            // Recognition posts carry their recognition; every other post is a publication.
+            return (item as WallData)?.Reconocimiento != null ? ReconocimientoTemplate : PublicationTemplate;
         }
     }
 

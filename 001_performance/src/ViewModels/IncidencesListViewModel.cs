@@ -1,0 +1,10 @@
+namespace performance.ViewModels
+{
+    public class IncidencesListViewModel : BaseViewModel
+    {
+        public IncidencesListViewModel()
+        {
+            this.Title = "Incidences List";
+        }
+    }
+}
