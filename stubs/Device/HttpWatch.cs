@@ -9,7 +9,9 @@ namespace PhoneDevice
     sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         static int inFlight, installed;
-        public static int InFlight => Volatile.Read(ref inFlight);
+        static long lastResponse;
+        /// <summary>Requests in flight; a response counts a little longer, while its body is read and handed on.</summary>
+        public static int InFlight => Volatile.Read(ref inFlight) + (Environment.TickCount64 - Interlocked.Read(ref lastResponse) < 300 ? 1 : 0);
 
         public static void Install()
         {
@@ -25,7 +27,7 @@ namespace PhoneDevice
         public void OnNext(KeyValuePair<string, object> e)
         {
             if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref inFlight);
-            else if (e.Key == "System.Net.Http.Response") Interlocked.Decrement(ref inFlight);
+            else if (e.Key == "System.Net.Http.Response") { Interlocked.Exchange(ref lastResponse, Environment.TickCount64); Interlocked.Decrement(ref inFlight); }
         }
 
         public void OnCompleted() { }
