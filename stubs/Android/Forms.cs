@@ -32,6 +32,8 @@ namespace Xamarin.Forms
             Context = activity;
             var looper = Looper.MainLooper ?? Looper.PrepareMainLooper();
             Device.PlatformServices = new Platform.Android.PlatformServices(activity, looper);
+            // Animations tick on this main thread, not on one an earlier start left behind.
+            Xamarin.Forms.Internals.Ticker.SetDefault(null);
             if (IsInitialized) return;
             Device.Info = new Platform.Android.PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);

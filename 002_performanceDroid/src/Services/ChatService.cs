@@ -75,7 +75,8 @@ namespace performance.Droid.Services
                 Nombre = other.Name, LastMessage = lastMessage, Timestamp = message.DateTimeStr, MessageType = message.MessageType,
                 Status = message.Status, UserId = other.Id, UserName = other.Name, UserImage = other.ImageUrl, Active = active, UnreadMessages = unread
             };
-            await Root.Child(UserConversations).Child(from.Id).Child(conversationId).UpdateChildren(HelperMap.UserConversationModelToDictionary(Record(to, true, 0)));
+            bool mineOpen = (await GetConversation(from.Id, conversationId))?.Active ?? false;
+            await Root.Child(UserConversations).Child(from.Id).Child(conversationId).UpdateChildren(HelperMap.UserConversationModelToDictionary(Record(to, mineOpen, 0)));
             var theirs = await GetConversation(to.Id, conversationId);
             bool open = theirs?.Active ?? false;
             await Root.Child(UserConversations).Child(to.Id).Child(conversationId)
@@ -96,7 +97,7 @@ namespace performance.Droid.Services
                 var memberRef = channelRef.Child(Members).Child(memberId);
                 if (memberId == message.SenderUserId)
                 {
-                    await memberRef.UpdateChildren(HelperMap.FromKeyValueToDic3(ActiveKey, true, UnreadKey, 0));
+                    await memberRef.UpdateChildren(HelperMap.FromKeyValueToDic(UnreadKey, 0));
                     continue;
                 }
                 var member = await Read(memberRef);
