@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using performance.Helpers;
@@ -124,14 +125,14 @@ namespace performance.ViewModels
 
         /// <summary>
         /// The next page, appended by the list; a failed read adds nothing and is tried again on
-        /// the next scroll.
+        /// the next scroll. Posts already listed (pushed down by newer ones) are not added again.
         /// </summary>
         async Task<IEnumerable<WallData>> LoadMore()
         {
             IsLoadingMore = true;
             var items = await GetPage(_page + 1);
             IsLoadingMore = false;
-            return items ?? new List<WallData>();
+            return items?.Where(i => !List.Any(l => l.Id == i.Id)).ToList() ?? new List<WallData>();
         }
 
         /// <summary>

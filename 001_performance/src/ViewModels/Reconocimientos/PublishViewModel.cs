@@ -49,9 +49,8 @@ namespace performance.ViewModels.Reconocimientos
             // No id comes back: the person's newest recognition is the one just given.
             var (_, response, _) = await SessionManager.Instance.GetReconocimientosByUser(_userData.Correo);
             var given = response?.Data?.Reconocimientos?.FirstOrDefault();
-            if (given == null)
-                await NavigationPageHelper.Instance.PopToDarRecon();
-            else
+            await NavigationPageHelper.Instance.PopToDarRecon();
+            if (given != null)
                 await NavigationPageHelper.Instance.PushAsync(new ViewReconocimientoPage(given), true);
         }
     }

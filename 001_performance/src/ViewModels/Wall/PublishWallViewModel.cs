@@ -60,9 +60,8 @@ namespace performance.ViewModels.Wall
             // PublishWall answers no id: the newest own post of the first page is the one just made.
             var (_, wall, _) = await SessionManager.Instance.GetWall(AppMobileSettings.UserEmail);
             var published = wall?.Data?.FirstOrDefault(p => p.EsPropietario == "1");
-            if (published == null)
-                await NavigationPageHelper.Instance.PopToWall();
-            else
+            await NavigationPageHelper.Instance.PopToWall();
+            if (published != null)
                 await NavigationPageHelper.Instance.PushAsync(new ViewPublicationPage(published), true);
         }
 
