@@ -42,7 +42,9 @@ namespace performance
 
             // The token refresh handler is wired at construction so refreshes fired early in
             // startup are still received.
+            CrossFirebasePushNotification.Current.OnTokenRefresh -= PushNotificationService.OnTokenRefresh;
             CrossFirebasePushNotification.Current.OnTokenRefresh += PushNotificationService.OnTokenRefresh;
+            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
             Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
 
             CrossFirebasePushNotification.Current.OnNotificationAction += (s, p) =>
@@ -299,7 +301,7 @@ namespace performance
             });
         }
 
-        private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        private static void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             IsInternetAvailable = e.NetworkAccess == NetworkAccess.Internet;
             // Once the connection drops, this flag stays set until other code clears it; regaining

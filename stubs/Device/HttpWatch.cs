@@ -11,7 +11,7 @@ namespace PhoneDevice
         static int inFlight, installed;
         static long lastResponse;
         /// <summary>Requests in flight; a response counts a little longer, while its body is read and handed on.</summary>
-        public static int InFlight => Volatile.Read(ref inFlight) + (Environment.TickCount64 - Interlocked.Read(ref lastResponse) < 300 ? 1 : 0);
+        public static int InFlight => Volatile.Read(ref inFlight) + (Environment.TickCount64 - Interlocked.Read(ref lastResponse) < 500 ? 1 : 0);
 
         public static void Install()
         {

@@ -31,7 +31,7 @@ namespace PhoneDevice
         public Phone(string serverBaseAddress = null) { serverAddress = serverBaseAddress; }
 
         /// <summary>How long nothing may happen on the main thread before the app counts as idle.</summary>
-        public int QuietMs { get; set; } = 150;
+        public int QuietMs { get; set; } = 300;
         /// <summary>Idle even with async work pending (a poll loop, a dialog's caller) after this long quiet.</summary>
         public int LongQuietMs { get; set; } = 2500;
         /// <summary>The longest a command waits for the app to settle.</summary>
@@ -192,7 +192,7 @@ namespace PhoneDevice
                 var (at, before) = samples.Peek();
                 var calm = now - at >= QuietMs && (cpu - before) / (now - at) < 0.3;
                 var waitingForPerson = Platform.Current?.Dialogs.Any(d => !d.IsAnswered) == true;
-                if (calm && HttpWatch.InFlight == 0 && (looper.IsIdle(QuietMs, !waitingForPerson) || looper.IsIdle(LongQuietMs, false))) return;
+                if (calm && HttpWatch.InFlight == 0 && ThreadPool.PendingWorkItemCount == 0 && (looper.IsIdle(QuietMs, !waitingForPerson) || looper.IsIdle(LongQuietMs, false))) return;
                 Thread.Sleep(5);
             }
             Note("(still busy after " + MaxWaitMs + " ms)");

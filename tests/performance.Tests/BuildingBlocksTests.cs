@@ -26,7 +26,7 @@ namespace performance.Tests
 
             AppMobileSettings.UserEmail = "";
             AppMobileSettings.UserNivel = 0;
-            Assert.False(AppMobileSettings.IsLogIn);
+            Assert.False(AppMobileSettings.PhoneValidate);
         }
 
         [Fact]
