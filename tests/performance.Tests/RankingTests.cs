@@ -81,6 +81,8 @@ namespace performance.Tests
             Assert.DoesNotContain("Porcentaje de Calificación", Screen);
 
             Api.Users[0].Meses = months;
+            // The view model drops a retry made within a second of the last load.
+            System.Threading.Thread.Sleep(1100);
             Tap("Cargar de nuevo");
             Assert.DoesNotContain("No se pudo obtener", Screen);
             Assert.Equal("Lucía Hernández Díaz - 99 %", Podium()[0]);
