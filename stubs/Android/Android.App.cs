@@ -1,4 +1,4 @@
-// Stands in for Android.App: Activity and its lifecycle, the [Activity] attribute, ActivityManager.
+// Stands in for Android.App: Application, Activity and its lifecycle, the [Application] and [Activity] attributes, ActivityManager.
 using System;
 using Android.Content;
 using Android.Content.PM;
@@ -20,6 +20,16 @@ namespace Android.App
         public ConfigChanges ConfigurationChanges { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public Views.SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute { }
+
+    /// <summary>The app's process-wide object: Android creates it and calls OnCreate before any activity.</summary>
+    public class Application : Context
+    {
+        public Application(IntPtr javaReference, Runtime.JniHandleOwnership transfer) { }
+        public virtual void OnCreate() { }
     }
 
     public class ActivityManager

@@ -1,4 +1,4 @@
-// Stands in for Android.Runtime: GeneratedEnum, ResourceIdManager and JavaDictionary.
+// Stands in for Android.Runtime: GeneratedEnum, JniHandleOwnership, ResourceIdManager and JavaDictionary.
 using System;
 using System.Collections.Generic;
 
@@ -6,6 +6,8 @@ namespace Android.Runtime
 {
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
+
+    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
 
     public static class ResourceIdManager
     {

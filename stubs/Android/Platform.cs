@@ -1,6 +1,10 @@
-// Stands in for the Forms Android platform (renderers, dialogs): it follows which page is on screen, sends Appearing/Disappearing, and holds the alerts and action sheets shown.
+// Stands in for the Forms Android platform (renderers, dialogs): it follows which page is on screen, sends Appearing/Disappearing,
+// loads the web views shown, and holds the alerts and action sheets shown.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Android.OS;
 using Xamarin.Forms.Internals;
 
@@ -9,6 +13,7 @@ namespace Xamarin.Forms.Platform.Android
     public sealed class Platform
     {
         readonly List<Dialog> dialogs = new List<Dialog>();
+        readonly ConditionalWeakTable<WebView, object> webViews = new ConditionalWeakTable<WebView, object>();
         List<Page> shown = new List<Page>();
         bool visible;
 
@@ -58,10 +63,16 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>Runs after every main-thread message: marks pages platform-enabled, so alerts reach the
-        /// screen, and sends Disappearing/Appearing when the page on screen changed.</summary>
+        /// screen, sends Disappearing/Appearing when the page on screen changed, and loads its web views.</summary>
         public void Sync()
         {
             lock (dialogs) dialogs.RemoveAll(d => d.IsAnswered);
+            Follow();
+            if (visible && VisiblePage != null) Render(VisiblePage);
+        }
+
+        void Follow()
+        {
             for (int pass = 0; pass < 10; pass++) // an Appearing handler may change the page again
             {
                 var main = Application.MainPage;
@@ -78,6 +89,34 @@ namespace Xamarin.Forms.Platform.Android
                 foreach (var page in Enumerable.Reverse(old)) if (!chain.Contains(page)) page.SendDisappearing();
                 foreach (var page in chain) if (!old.Contains(page)) page.SendAppearing();
             }
+        }
+
+        /// <summary>A web view on screen loads its source, and again each time the source changes.</summary>
+        void Render(Element element)
+        {
+            if (element is VisualElement view && !view.IsVisible) return;
+            if (element is WebView web && !webViews.TryGetValue(web, out _))
+            {
+                webViews.Add(web, null);
+                web.PropertyChanged += (s, e) => { if (e.PropertyName == WebView.SourceProperty.PropertyName) Load(web); };
+                Load(web);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren) Render(child);
+        }
+
+        /// <summary>Navigating now, Navigated once the page has loaded; an app asset (file:///android_asset/...) loads
+        /// from the Assets folder beside the app, and fails when it is not there.</summary>
+        static void Load(WebView web)
+        {
+            if (web.Source == null) return;
+            var url = (web.Source as UrlWebViewSource)?.Url;
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, url);
+            web.SendNavigating(navigating);
+            if (navigating.Cancel) return;
+            const string assets = "file:///android_asset/";
+            var found = url == null || !url.StartsWith(assets) || File.Exists(Path.Combine(AppContext.BaseDirectory, "Assets", url.Substring(assets.Length)));
+            Looper.MainLooper.Post(() => web.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, url,
+                found ? WebNavigationResult.Success : WebNavigationResult.Failure)));
         }
 
         static Page Inner(Page page)

@@ -64,6 +64,15 @@ namespace Plugin.FirebasePushNotification
 {
     public static class FirebasePushNotificationManager
     {
+        /// <summary>Called from the app's Application.OnCreate: the messaging service issues the device's token (a new
+        /// one when reset) and hands it on the main thread once the app has started.</summary>
+        public static void Initialize(Context context, bool resetToken)
+        {
+            var push = (FirebasePushNotificationImplementation)CrossFirebasePushNotification.Current;
+            var token = resetToken || push.Token == null ? Guid.NewGuid().ToString("N") : push.Token;
+            Looper.MainLooper.Post(() => push.SetToken(token));
+        }
+
         /// <summary>A launch or new intent from a tapped notification: its extras are the notification's data,
         /// handed to the push plugin as opened (or as an action, when it names one).</summary>
         public static void ProcessIntent(Activity activity, Intent intent, bool enableDelayedResponse = true)

@@ -1,10 +1,11 @@
-// The phone: its main thread, the app's launch from a launcher Intent, and the touches a person gives it.
+// The phone: its main thread, the app's launch from a launcher Intent, the touches a person gives it, its notification bar and network.
 using System;
 using System.Collections.Generic;
 using Process = System.Diagnostics.Process;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
@@ -17,9 +18,13 @@ namespace PhoneDevice
 {
     public sealed class Phone : IDisposable
     {
-        public const string Commands = "tap N | type N text | select N | back | refresh N | more N | yes | no | choose N | push key=value ... | quit";
+        public const string Commands = "tap N | type N text | select N | back | refresh N | more N | yes | no | choose N | push key=value ... | " +
+            "notification N | home | network off|on | script data | quit";
 
         readonly List<string> notices = new List<string>();
+        /// <summary>The notifications delivered to this phone, by number; those the push plugin still shows are on the bar.</summary>
+        readonly Dictionary<int, (string Tag, Dictionary<string, object> Data)> notifications = new Dictionary<int, (string, Dictionary<string, object>)>();
+        bool inBackground;
         string serverAddress;
         global::Server.ApiHost server;
         Looper looper;
@@ -77,8 +82,12 @@ namespace PhoneDevice
 
             var intent = new Intent(Intent.ActionMain);
             foreach (var (key, value) in Pairs(extras)) intent.PutExtra(key, value);
+            foreach (var (tag, id) in Push.ShownNotifications) Push.RemoveNotification(tag, id); // a phone just switched on
+            inBackground = false;
             looper.Post(() =>
             {
+                // The app's process starts: Android creates its Application, then the launched activity.
+                new performance.Droid.MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer).OnCreate();
                 activity = new performance.Droid.MainActivity { Intent = intent };
                 activity.PerformCreate(null);
                 activity.PerformStart();
@@ -104,9 +113,18 @@ namespace PhoneDevice
             var verb = words[0].ToLowerInvariant();
             if (verb == "quit") { Stop(); return "(off)"; }
             if (IsClosed) return "(the app is closed)";
+            if (verb == "script") return Script(words.Length > 1 ? string.Join(" ", words.Skip(1)) : "");
             Action action;
             try { action = Command(verb, words); }
             catch (ArgumentException ex) { return "?? " + ex.Message + "\n" + Read(); }
+            looper.Post(action);
+            return Settle();
+        }
+
+        /// <summary>Runs what the app itself does with nothing on screen to touch (for example App.LogOut) on the
+        /// main thread, waits until the app is idle, returns the new screen.</summary>
+        public string Run(Action action)
+        {
             looper.Post(action);
             return Settle();
         }
@@ -136,18 +154,82 @@ namespace PhoneDevice
                     var choices = PhoneDevice.Screen.Choices(sheet);
                     if (words.Length < 2 || !int.TryParse(words[1], out var k) || k < 1 || k > choices.Count) throw new ArgumentException("no choice " + (words.Length > 1 ? words[1] : ""));
                     return () => sheet.Press(choices[k - 1]);
-                case "push":
-                    var data = Pairs(words.Skip(1).SelectMany(w => w.Split(' '))).ToDictionary(p => p.Key, p => (object)p.Value);
-                    // TODO(push issue): the notification bar, and a tap on it reaching MainActivity.OnNewIntent.
-                    return () => (Plugin.FirebasePushNotification.CrossFirebasePushNotification.Current as Plugin.FirebasePushNotification.FirebasePushNotificationImplementation)?.ReceiveNotification(data);
+                case "push": return Receive(Pairs(words.Skip(1).SelectMany(w => w.Split(' '))));
+                case "notification":
+                    if (words.Length < 2 || !int.TryParse(words[1], out var shown) || !OnBar().Contains(shown)) throw new ArgumentException("no notification " + (words.Length > 1 ? words[1] : "given") + " on the bar");
+                    return () => TapNotification(shown);
+                case "home": return () => { if (inBackground) return; inBackground = true; activity.PerformPause(); activity.PerformStop(); };
+                case "network":
+                    if (words.Length < 2 || words[1] != "on" && words[1] != "off") throw new ArgumentException("network on or network off");
+                    var access = words[1] == "on" ? Xamarin.Essentials.NetworkAccess.Internet : Xamarin.Essentials.NetworkAccess.None;
+                    return () => Xamarin.Essentials.Connectivity.SetNetworkAccess(access);
                 default: throw new ArgumentException("unknown command; commands: " + Commands);
             }
         }
 
+        static Plugin.FirebasePushNotification.FirebasePushNotificationImplementation Push =>
+            (Plugin.FirebasePushNotification.FirebasePushNotificationImplementation)Plugin.FirebasePushNotification.CrossFirebasePushNotification.Current;
+
+        /// <summary>A notification arrives (FCM data): the push plugin shows it on the bar, under the data's "tag" and a
+        /// number, and hands it to the app with that number as its id, as it puts them into a tapped one's intent.</summary>
+        Action Receive(List<KeyValuePair<string, string>> pairs)
+        {
+            var id = notifications.Count + 1;
+            var data = pairs.ToDictionary(p => p.Key, p => (object)p.Value);
+            var tag = data.TryGetValue("tag", out var t) ? (string)t : "";
+            data["action_notification_id"] = id.ToString();
+            data["action_notification_tag"] = tag;
+            notifications[id] = (tag, data);
+            return () => Push.ReceiveNotification(data, tag, id);
+        }
+
+        /// <summary>The numbers of the notifications on the bar.</summary>
+        List<int> OnBar() => notifications.Where(n => Push.ShownNotifications.Contains((n.Value.Tag, n.Key))).Select(n => n.Key).ToList();
+
+        /// <summary>A tap on the bar: the notification goes away and its intent reaches the running activity
+        /// (paused first, or brought back from the background after it), as Android does with the plugin's intent.</summary>
+        void TapNotification(int id)
+        {
+            var (tag, data) = notifications[id];
+            Push.RemoveNotification(tag, id);
+            var intent = new Intent(Intent.ActionMain);
+            foreach (var pair in data) intent.PutExtra(pair.Key, pair.Value?.ToString());
+            if (!inBackground) activity.PerformPause();
+            activity.PerformNewIntent(intent);
+            if (inBackground) activity.PerformStart();
+            inBackground = false;
+            activity.PerformResume();
+        }
+
+        /// <summary>The visible hybrid web view's page calls invokeCSharpAction(data): the bridge hands it to the app
+        /// on a thread of its own.</summary>
+        string Script(string data)
+        {
+            performance.Controls.HybridWebView web = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                looper.Post(() => { try { web = Visible<performance.Controls.HybridWebView>(Platform.Current?.VisiblePage); } finally { done.Set(); } });
+                done.Wait(MaxWaitMs);
+            }
+            if (web == null) return "?? no web page that takes a script call on screen\n" + Read();
+            var bridge = new Thread(() => { try { web.InvokeAction(data); } catch (Exception ex) { OnCrash(ex); } });
+            bridge.Start();
+            bridge.Join();
+            return Settle();
+        }
+
+        static T Visible<T>(Element element) where T : Element
+        {
+            if (element == null || element is VisualElement view && !view.IsVisible) return null;
+            if (element is T found) return found;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                if (Visible<T>(child) is T inner) return inner;
+            return null;
+        }
+
         void Close()
         {
-            activity.PerformPause();
-            activity.PerformStop();
+            if (!inBackground) { activity.PerformPause(); activity.PerformStop(); }
             activity.PerformDestroy();
         }
 
@@ -155,9 +237,15 @@ namespace PhoneDevice
         public void Stop()
         {
             if (looper == null) return;
-            if (!IsClosed) { looper.Post(() => { activity.Finish(); Close(); }); WaitIdle(); }
+            // The network is back when the phone is switched on again; the app still hears it (its flag is static).
+            looper.Post(() => Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet));
+            if (!IsClosed) looper.Post(() => { activity.Finish(); Close(); });
+            WaitIdle();
             looper.Quit();
             main.Join(MaxWaitMs);
+            // The app's process ends, and with it the handlers it left on the phone's services.
+            Forget(Push);
+            Forget(typeof(Xamarin.Essentials.Connectivity), null);
             looper.Crashed -= OnCrash;
             Context.ActivityStarted -= OnActivityStarted;
             Activity.ActivityForResultStarted -= OnActivityForResultStarted;
@@ -167,6 +255,14 @@ namespace PhoneDevice
 
         public void Dispose() => Stop();
 
+        static void Forget(object target) => Forget(target.GetType(), target);
+
+        static void Forget(Type type, object target)
+        {
+            foreach (var field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance))
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && field.IsStatic == (target == null)) field.SetValue(target, null);
+        }
+
         string Settle()
         {
             WaitIdle();
@@ -174,7 +270,7 @@ namespace PhoneDevice
         }
 
         /// <summary>Waits until the main thread has been quiet for <see cref="QuietMs"/>, no HTTP request is in
-        /// flight, no async work is pending (short of a dialog waiting for an answer), and the process has used
+        /// flight, no async work is pending (short of a dialog waiting for an answer) or waits for a pool thread, and the process has used
         /// little CPU over that time (work off the main thread, such as parsing a response); at most
         /// <see cref="MaxWaitMs"/>.</summary>
         void WaitIdle()
@@ -210,6 +306,9 @@ namespace PhoneDevice
             screen = read;
             var output = new StringBuilder();
             lock (notices) { foreach (var notice in notices) output.AppendLine(notice); notices.Clear(); }
+            foreach (var id in OnBar())
+                output.AppendLine("[notification " + id + "] " + notifications[id].Data.GetValueOrDefault("title") + ": " + notifications[id].Data.GetValueOrDefault("message"));
+            if (inBackground) output.AppendLine("(in the background)");
             return output.Append(read.Text).ToString();
         }
 
@@ -248,7 +347,17 @@ namespace PhoneDevice
             Note("(opened " + intent.DataString + ")");
         }
 
-        static List<KeyValuePair<string, string>> Pairs(IEnumerable<string> args) =>
-            args.Where(a => a.Contains('=')).Select(a => new KeyValuePair<string, string>(a.Substring(0, a.IndexOf('=')), a.Substring(a.IndexOf('=') + 1))).ToList();
+        /// <summary>key=value pairs; a word without '=' continues the value before it ("title=Hola a todos").</summary>
+        static List<KeyValuePair<string, string>> Pairs(IEnumerable<string> args)
+        {
+            var pairs = new List<KeyValuePair<string, string>>();
+            foreach (var arg in args)
+            {
+                var i = arg.IndexOf('=');
+                if (i > 0) pairs.Add(new KeyValuePair<string, string>(arg.Substring(0, i), arg.Substring(i + 1)));
+                else if (pairs.Count > 0) pairs[pairs.Count - 1] = new KeyValuePair<string, string>(pairs[^1].Key, pairs[^1].Value + " " + arg);
+            }
+            return pairs;
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace performance.Tests
             SignIn();
             try
             {
-                OnThePhone.Run(Phone, () => Connectivity.SetNetworkAccess(NetworkAccess.None), s => Screen = s);
+                Do("network off");
                 Tap("Acerca de");
                 Tap("Términos y Condiciones");
                 Assert.Contains("No hay conexión a internet.", Screen);
@@ -78,7 +78,7 @@ namespace performance.Tests
             }
             finally
             {
-                OnThePhone.Run(Phone, () => Connectivity.SetNetworkAccess(NetworkAccess.Internet), s => Screen = s);
+                Do("network on");
             }
         }
 

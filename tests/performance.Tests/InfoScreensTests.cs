@@ -63,7 +63,7 @@ namespace performance.Tests
             Assert.Matches(@"web: http://127\.0\.0\.1:\d+/perfomance-comercial/docs/viaticos\.pdf", Screen);
         }
 
-        [Fact(Skip = "The device never raises WebView.Navigated, so ExtendedWebView.LoadUrl never fires (stubs/Device).")]
+        [Fact]
         public void APolicyPdfHidesItsSpinnerOnceLoaded()
         {
             SignIn();

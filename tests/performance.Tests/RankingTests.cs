@@ -38,15 +38,6 @@ namespace performance.Tests
             return Screen;
         }
 
-        /// <summary>The game's script reports a final score through the hybrid web view's bridge (off the main
-        /// thread); a touch on the score list lets the phone settle. TODO: the device's own score command.</summary>
-        string Deliver(string score)
-        {
-            var game = (performance.Game.GamePage)App.AppNavigation.NavigationStack.Last();
-            ((Controls.HybridWebView)game.FindByName("webViewHybrid")).InvokeAction(score);
-            return Tap("list:");
-        }
-
         [Fact]
         public void TheLeaderboardShowsTheTopThreeAndTheUsersOwnRowWithHerLevel()
         {
@@ -128,13 +119,13 @@ namespace performance.Tests
             Assert.Contains("SCORE 01250", Screen);
             Assert.Equal("Lucía Hernández Díaz - 1520", Rows()[0]);
 
-            Deliver("2000");
+            Do("script 2000");
             Assert.Contains(Api.GameScores, s => s.UserId == 1 && s.Puntos == 2000);
             Assert.Contains("SCORE 02000", Screen);
             Assert.Equal(new[] { "Ana Pérez López - 2000", "Lucía Hernández Díaz - 1520" }, Rows().Take(2));
         }
 
-        [Fact(Skip = "No IBaseUrl is registered on the Android head and the game page is not among its assets (002_performanceDroid).")]
+        [Fact]
         public void AGuestPlaysTheLocalGame()
         {
             EnterAsGuestOnGameDay();

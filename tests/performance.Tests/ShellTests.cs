@@ -156,7 +156,7 @@ namespace performance.Tests
             SignIn();
             Assert.NotEmpty(Topics);
 
-            OnThePhone.Run(Phone, App.LogOut, s => Screen = s);
+            Screen = Phone.Run(App.LogOut);
 
             Assert.Contains("== LoginPage ==", Screen);
             Assert.False(AppMobileSettings.IsLogIn);
@@ -198,12 +198,12 @@ namespace performance.Tests
             SignIn();
             try
             {
-                Network(NetworkAccess.None);
+                Do("network off");
                 Assert.Contains("No hay conexión a internet", Screen);
             }
             finally
             {
-                Network(NetworkAccess.Internet);
+                Do("network on");
             }
             Assert.DoesNotContain("No hay conexión a internet", Screen);
         }
@@ -215,28 +215,13 @@ namespace performance.Tests
             Tap("Acerca de");
             try
             {
-                Network(NetworkAccess.None);
+                Do("network off");
                 Assert.Contains("== HomePage ==", Screen);
             }
             finally
             {
-                Network(NetworkAccess.Internet);
+                Do("network on");
             }
-        }
-
-        void Network(NetworkAccess access) => OnThePhone.Run(Phone, () => Connectivity.SetNetworkAccess(access), s => Screen = s);
-    }
-
-    /// <summary>
-    /// What the phone does by itself, for which the device has no command yet (the network going off or on; a caller
-    /// of App.LogOut): runs it on the phone's main thread, then waits, as a command does, until the app is idle.
-    /// </summary>
-    static class OnThePhone
-    {
-        public static void Run(Phone phone, Action action, Action<string> screen)
-        {
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
-            screen((string)typeof(Phone).GetMethod("Settle", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(phone, null));
         }
     }
 }
