@@ -171,7 +171,8 @@ namespace PhoneDevice
             (Plugin.FirebasePushNotification.FirebasePushNotificationImplementation)Plugin.FirebasePushNotification.CrossFirebasePushNotification.Current;
 
         /// <summary>A notification arrives (FCM data): the push plugin shows it on the bar, under the data's "tag" and a
-        /// number, and hands it to the app with that number as its id, as it puts them into a tapped one's intent.</summary>
+        /// number, and, in the foreground only, hands it to the app with that number as its id, as it puts them into a
+        /// tapped one's intent.</summary>
         Action Receive(List<KeyValuePair<string, string>> pairs)
         {
             var id = notifications.Count + 1;
@@ -180,7 +181,7 @@ namespace PhoneDevice
             data["action_notification_id"] = id.ToString();
             data["action_notification_tag"] = tag;
             notifications[id] = (tag, data);
-            return () => Push.ReceiveNotification(data, tag, id);
+            return () => Push.ReceiveNotification(data, tag, id, !inBackground);
         }
 
         /// <summary>The numbers of the notifications on the bar.</summary>

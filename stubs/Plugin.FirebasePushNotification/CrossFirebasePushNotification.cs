@@ -65,13 +65,15 @@ namespace Plugin.FirebasePushNotification
         }
 
         // Platform side: a notification arrived; with a tag it is also shown on the notification bar under (tag, id).
-        public void ReceiveNotification(IDictionary<string, object> data, string tag = null, int id = 0)
+        // In the background it goes to the bar alone: the app hears of it when it is tapped.
+        public void ReceiveNotification(IDictionary<string, object> data, string tag = null, int id = 0, bool inForeground = true)
         {
             if (tag != null)
                 lock (_lock)
                     if (!_shown.Contains((tag, id)))
                         _shown.Add((tag, id));
-            OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
+            if (inForeground)
+                OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
         }
 
         // Platform side: the user tapped a notification, or one of its action buttons (identifier = the action's id).

@@ -68,15 +68,37 @@ namespace performance.Tests
             }
         }
 
+        /// <summary>In the background a notification only goes to the bar; its tap opens its screen once.</summary>
         [Fact]
-        public void ANotificationArrivingInTheBackgroundOpensItsScreenWithoutAsking()
+        public void ANotificationArrivingInTheBackgroundActsOnceWhenTapped()
         {
             SignIn();
             Do("home");
-            Do("push category=50 title=Tabla message=Nueva posición");
+            Do("push category=80 title=Carlos message=Nuevo iddata=2");
+            Assert.Contains("[notification 1] Carlos: Nuevo", Screen);
+            Assert.Contains("== HomePage ==", Screen);
 
-            Assert.Contains("LEADER BOARD", Screen);
+            Do("notification 1");
+            Assert.Contains("== WallDetailPage ==", Screen);
             Assert.DoesNotContain("-- alert", Screen);
+            Do("back");
+            Assert.Contains("== HomePage ==", Screen);
+        }
+
+        /// <summary>A group push accepted while another group's chat is open opens its own chat in that one's place.</summary>
+        [Fact]
+        public void AChatPushOpensItsOwnChatInPlaceOfTheOpenOne()
+        {
+            SignIn();
+            Tap("Chat");
+            Select("Ventas Norte");
+            Do("push category=70 title=Equipo message=Hola channelid=3");
+            Do("yes");
+            Assert.Contains("== ChatPage ==", Screen);
+            Assert.Contains("Equipo Comercial", Screen);
+
+            Do("back");
+            Assert.Contains("== ConversationsPage ==", Screen);
         }
 
         [Fact]

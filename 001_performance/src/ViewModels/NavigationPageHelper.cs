@@ -52,12 +52,16 @@ namespace performance.ViewModels
         }
 
         /// <summary>
-        /// Goes back to a page of that type if one is open, else opens the given one.
+        /// Opens the given page; where a page of that type is open, it takes its place with the pages above it.
         /// </summary>
         public async Task GoToPage<T>(T page, bool animated) where T : Page
         {
-            if (!await PopTo(p => p is T))
-                await PushAsync(page, animated);
+            var stack = Navigation.NavigationStack.ToList();
+            int index = stack.FindLastIndex(p => p is T);
+            await PushAsync(page, animated);
+            if (index >= 0)
+                foreach (var open in stack.Skip(index))
+                    Navigation.RemovePage(open);
         }
 
         public async Task GoToWallDetailPage(WallData data, bool showKeyboard)
