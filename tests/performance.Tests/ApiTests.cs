@@ -1,6 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
 using performance.Helpers;
+using performance.Models;
 using performance.Services;
 using Xunit;
 
@@ -18,6 +25,40 @@ namespace performance.Tests
         }
 
         static SessionManager Session => SessionManager.Instance;
+
+        class Service : BaseHttpService
+        {
+        }
+
+        /// <summary>A web server on this machine that answers every request with the status and body given, or
+        /// never when the status is null; the request lines it hears go to <paramref name="heard"/>.</summary>
+        static string Serve(string status, string body = "", List<string> heard = null)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    var client = await listener.AcceptTcpClientAsync();
+                    var reader = new StreamReader(client.GetStream());
+                    heard?.Add(await reader.ReadLineAsync());
+                    string line;
+                    var length = 0;
+                    while (!string.IsNullOrEmpty(line = await reader.ReadLineAsync()))
+                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                            length = int.Parse(line.Substring(15));
+                    if (length > 0)
+                        await reader.ReadBlockAsync(new char[length], 0, length);
+                    if (status == null)
+                        continue;
+                    var reply = $"HTTP/1.1 {status}\r\nContent-Type: text/html\r\nContent-Length: {Encoding.UTF8.GetByteCount(body)}\r\nConnection: close\r\n\r\n{body}";
+                    await client.GetStream().WriteAsync(Encoding.UTF8.GetBytes(reply));
+                    client.Close();
+                }
+            });
+            return $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+        }
 
         [Fact]
         public void TheLoginScreenReadsItsNewsFromTheReplacement()
@@ -74,6 +115,26 @@ namespace performance.Tests
         {
             Assert.False((await Session.GetPublication("99999")).isSuccess);
             Assert.False((await Session.AddComment("1", "99999", "")).isSuccess);
+        }
+    
+        [Fact]
+        public async Task AnErrorPageOrNoAnswerIsAFailureAndAJsonApiDocumentKeepsItsIdInThePath()
+        {
+            var page = "<html><body>Error</body></html>";
+            var service = new Service { BaseUrl = Serve("422 Unprocessable Entity", page) };
+            Assert.False((await service.GetWithResponse<WallReponse>(string.Empty, service.FormOptions(path: "api/publicaciones"))).Item1);
+
+            service.BaseUrl = Serve("500 Internal Server Error", page);
+            Assert.False((await service.GetWhitResponse<WallReponse>(null, service.FormOptions(path: "api/publicaciones"))).Item1);
+
+            var heard = new List<string>();
+            service.BaseUrl = Serve("200 OK", "", heard);
+            await service.UpdateWithResponse<object>("{\"data\":{\"type\":\"photos\",\"id\":\"5\"}}");
+            await service.DeleteWithResponse<object>("{\"data\":{\"type\":\"photos\",\"id\":\"5\"}}");
+            Assert.Equal(2, heard.Count(l => l.Contains("/v3/photos/5 ")));
+
+            service.BaseUrl = Serve(null); // the client gives up after 30 seconds
+            Assert.False((await service.GetWithResponse<WallReponse>(string.Empty, service.FormOptions(path: "api/publicaciones"))).Item1);
         }
     }
 }

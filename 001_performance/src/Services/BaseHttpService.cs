@@ -377,8 +377,8 @@ namespace performance.Services
 
         /// <summary>
         /// Sends one request on a throwaway client and maps transport failures to synthetic status
-        /// codes. Failures under 30 seconds become 408 and slower ones become 400. Any other
-        /// exception is only logged, and the method then returns null. Among the callers shown,
+        /// codes. Failures under 30 seconds become 408 and slower ones become 400; the client
+        /// timeout gives 408. Any other exception is only logged, and the method then returns null. Among the callers shown,
         /// only InsertWithResponse checks for that null.
         /// </summary>
         private async Task<HttpResponseMessage> GetResponseAsync(HttpRequestMessage request)
@@ -426,6 +426,11 @@ namespace performance.Services
                     response = new HttpResponseMessage(HttpStatusCode.BadRequest);
                 }
             }
+            catch (TaskCanceledException)
+            {
+                // The 30 second client timeout ran out.
+                response = new HttpResponseMessage(HttpStatusCode.RequestTimeout);
+            }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
@@ -447,18 +452,18 @@ namespace performance.Services
             // The id key comes from options["key"] first, then from the instance-level options. It
             // is used only if the named parameter exists and is not blank. Otherwise the key stays
             // "id".
-            if (options.ContainsKey("key") && parameters.ContainsKey(options["key"].ToString()) && !string.IsNullOrWhiteSpace(parameters[options["key"].ToString()].ToString()))
+            if (options.ContainsKey("key") && parameters.ContainsKey(options["key"].ToString()) && !string.IsNullOrWhiteSpace(parameters[options["key"].ToString()]?.ToString()))
             {
                 strId = options["key"].ToString();
             }
-            else if (this.options.ContainsKey("key") && this.parameters.ContainsKey(this.options["key"].ToString()) && !string.IsNullOrWhiteSpace(this.parameters[this.options["key"].ToString()].ToString()))
+            else if (this.options.ContainsKey("key") && this.parameters.ContainsKey(this.options["key"].ToString()) && !string.IsNullOrWhiteSpace(this.parameters[this.options["key"].ToString()]?.ToString()))
             {
                 strId = this.options["key"].ToString();
             }
 
             // A blank id adds nothing to the path, so the request goes to the collection. Example:
             // type "orders", id 12 gives /v3/orders/12.
-            var paramId = parameters.ContainsKey(strId) ? string.IsNullOrWhiteSpace(parameters[strId].ToString()) ? "" : "/" + parameters[strId].ToString() : "";
+            var paramId = parameters.ContainsKey(strId) ? string.IsNullOrWhiteSpace(parameters[strId]?.ToString()) ? "" : "/" + parameters[strId].ToString() : "";
             var type = parameters.ContainsKey("type") ? parameters["type"] == null ? Type : parameters["type"].ToString() : Type;
             var strUrl = options.ContainsKey("url") ? options["url"].ToString() : string.Format("/v3/{0}{1}", type.Replace("__", "/"), paramId);
             
@@ -521,10 +526,16 @@ namespace performance.Services
             {
                 if (response.Content != null)
                 {
-                    // A failure body that is empty or not JSON can throw here, because nothing
-                    // catches it in this method.
-                    var errors = JsonConvert.DeserializeObject<TError>(await response.Content.ReadAsStringAsync());
-                    return (false, default, errors);
+                    // A failure body that is not JSON gives no errors.
+                    try
+                    {
+                        var errors = JsonConvert.DeserializeObject<TError>(await response.Content.ReadAsStringAsync());
+                        return (false, default, errors);
+                    }
+                    catch (Exception)
+                    {
+                        return (false, default, default);
+                    }
                 }
             }
             return (false, default, default);
@@ -940,7 +951,7 @@ namespace performance.Services
 
             // The body is read once before the status check so the 500 and 422 branches can use
             // it.
-            json = await response.Content.ReadAsStringAsync();
+            json = response.Content != null ? await response.Content.ReadAsStringAsync() : string.Empty;
             if (response.IsSuccessStatusCode)
             {
                 if (response.Content != null)
@@ -1009,7 +1020,7 @@ namespace performance.Services
                         }
                         catch (Exception)
                         {
-                            return (true, default, default);
+                            return (false, default, default);
                         }
                     }
                     else
@@ -1073,12 +1084,14 @@ namespace performance.Services
             }
 
             #region id
+            // A JSON:API document keeps id and type under "data".
+            var data = jo?["data"] as JObject ?? jo;
             int? id = null;
-            if (jo != null && jo.ContainsKey("id"))
+            if (data != null && data.ContainsKey("id"))
             {
                 try
                 {
-                    id = jo.GetValue("id")?.Value<int>();
+                    id = data.GetValue("id")?.Value<int>();
                 }
                 catch (Exception)
                 {
@@ -1131,11 +1144,11 @@ namespace performance.Services
             #endregion
             #region type
             string type = null;
-            if (jo != null && jo.ContainsKey("type"))
+            if (data != null && data.ContainsKey("type"))
             {
                 try
                 {
-                    type = jo.GetValue("type")?.Value<string>();
+                    type = data.GetValue("type")?.Value<string>();
                 }
                 catch (Exception)
                 {
@@ -1230,12 +1243,14 @@ namespace performance.Services
             }
 
             #region id
+            // A JSON:API document keeps id and type under "data".
+            var data = jo?["data"] as JObject ?? jo;
             int? id = null;
-            if (jo != null && jo.ContainsKey("id"))
+            if (data != null && data.ContainsKey("id"))
             {
                 try
                 {
-                    id = jo.GetValue("id")?.Value<int>();
+                    id = data.GetValue("id")?.Value<int>();
                 }
                 catch (Exception)
                 {
@@ -1284,11 +1299,11 @@ namespace performance.Services
             #endregion
             #region type
             string type = null;
-            if (jo != null && jo.ContainsKey("type"))
+            if (data != null && data.ContainsKey("type"))
             {
                 try
                 {
-                    type = jo.GetValue("type")?.Value<string>();
+                    type = data.GetValue("type")?.Value<string>();
                 }
                 catch (Exception)
                 {
@@ -1393,8 +1408,8 @@ namespace performance.Services
             // under the resolved key is required.
             var parentId = parent.ContainsKey("key") ? "" : "/" + parent[strIdParent].ToString();
             // The child id is looked up with the same key as the parent. A child without that key
-            // throws KeyNotFoundException unless it has a "key" entry.
-            var childrenId = child.ContainsKey("key") ? "" : "/" + child[strIdParent].ToString();
+            // or with a "key" entry adds no id segment.
+            var childrenId = child.ContainsKey("key") || !child.ContainsKey(strIdParent) ? "" : "/" + child[strIdParent].ToString();
             var parentType = parent.ContainsKey("type") ? parent["type"].ToString() : Type;
             var childrenType = child.ContainsKey("type") ? child["type"].ToString() : "";
             // Example: parent type "events" with id 3 and child type "photos" with id 9 gives
@@ -1445,7 +1460,7 @@ namespace performance.Services
                 key = (string)value;
                 value = p[key];
             }
-            return key + "=" + value;
+            return key + "=" + Uri.EscapeDataString(Convert.ToString(value));
         }
 
         /// <summary>
