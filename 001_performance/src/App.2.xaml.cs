@@ -384,7 +384,7 @@ namespace performance
             {
                 Setters =
                 {
-                    new Setter { Property = Label.FontFamilyProperty, Value = resources["GothamMedium"] },
+                    new Setter { Property = Label.FontFamilyProperty, Value = resources["GothamMediumFontFamily"] },
                     new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.WordWrap },
                     new Setter { Property = Label.FontSizeProperty, Value = 15d },
                     new Setter { Property = Label.TextColorProperty, Value = Color.FromHex("#000000") },
@@ -396,7 +396,7 @@ namespace performance
             {
                 Setters =
                 {
-                    new Setter { Property = Label.FontFamilyProperty, Value = resources["GothamBook"] },
+                    new Setter { Property = Label.FontFamilyProperty, Value = resources["GothamBookFontFamily"] },
                     new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.WordWrap },
                     new Setter { Property = Label.FontSizeProperty, Value = 13d },
                     new Setter { Property = Label.TextColorProperty, Value = resources["TextNormalColor"] },

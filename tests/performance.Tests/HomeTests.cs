@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -97,6 +98,13 @@ namespace performance.Tests
             foreach (var rank in reached)
                 Assert.Contains((string)rank["imagen"], Screen);
             Assert.Equal(5 - reached.Count, Regex.Matches(Screen, @"image: (candado|\(none\))").Count); // locks only on the slots not reached
+
+            // Past the fifth badge the fifth slot shows its badge.
+            Tap("blackArrow");
+            Api.Data["rangos"].Last.AddAfterSelf(new JObject { ["nivel"] = 120, ["nombre"] = "Leyenda", ["imagen"] = "leyenda.png" });
+            user.Nivel = 120;
+            Tap("Perfil");
+            Assert.Contains((string)Api.Data["rangos"][4]["imagen"], Screen);
         }
 
         [Fact]

@@ -82,6 +82,25 @@ namespace performance.Tests
         }
 
         [Fact]
+        public void AnAccountWithoutANameIsRefusedAlsoWhenTheSignInAnswersTwice()
+        {
+            Start();
+            var user = Api.Find("lucia.hernandez@company.example");
+            user.Nombre = user.Apellidos = "";
+            Answers.Enqueue(user.Correo);
+            Answers.Enqueue("Lucía");
+            Tap("Iniciar sesión con Google");
+            Assert.Contains("Correo inválido, intenta de nuevo.", Screen);
+            Do("yes");
+
+            // Google's sign-in (request code 9001) gives its answer once more.
+            var answer = new Android.Content.Intent().PutExtra("authAccount", user.Correo).PutExtra("name", "Lucía");
+            Screen = Phone.Run(() => performance.Droid.MainActivity.Instance.PerformActivityResult(9001, Android.App.Result.Ok, answer));
+            Assert.Contains("== LoginPage ==", Screen);
+            Assert.Equal("", AppMobileSettings.UserEmail);
+        }
+
+        [Fact]
         public void ASecondStartAfterSigningInGoesStraightHome()
         {
             SignIn();

@@ -1,3 +1,4 @@
+using Xamarin.Forms;
 using Xunit;
 
 namespace performance.Tests
@@ -12,6 +13,11 @@ namespace performance.Tests
             Assert.StartsWith("== LoginPage ==", Screen.TrimStart());
             Assert.Contains("Iniciar sesión con Google", Screen);
             Assert.Empty(Phone.Errors);
+
+            // The app's title and subtitle label styles carry its fonts.
+            var title = new Label { Style = (Style)Application.Current.Resources["TitlePage"] };
+            var subtitle = new Label { Style = (Style)Application.Current.Resources["SubTitlePage"] };
+            Assert.Equal(("Verdana", "Verdana"), (title.FontFamily, subtitle.FontFamily));
         }
 
         [Fact]

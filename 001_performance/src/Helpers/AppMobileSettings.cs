@@ -33,7 +33,7 @@ namespace performance.Helpers
         public const string NavigatetoPush = "NavigatetoPush";
         public const string IconNotificationBadge = "IconNotificationBadge";
         public const string SelectedQr = "SelectedQr";
-        public const string SelectedQrId = "SelectedQr";
+        public const string SelectedQrId = "SelectedQrId";
 
         public const string VideoPresented = "VideoPresented";
 

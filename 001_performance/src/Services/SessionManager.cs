@@ -221,7 +221,7 @@ namespace performance.Services
                 BaseUrl = baseUrl;
 
                 AuthToken = await GetCacheToken();
-                IDictionary<string, string> _options = FormOptions(path: $"api/publicaciones?usuario={user}&registros={pageSize}&pagina={pageNum}");
+                IDictionary<string, string> _options = FormOptions(path: $"api/publicaciones?usuario={Uri.EscapeDataString(user)}&registros={pageSize}&pagina={pageNum}");
 
                 _options.Add("useNewApi", "true");
 
@@ -699,8 +699,7 @@ namespace performance.Services
                 BaseUrl = baseUrl;
 
                 AuthToken = await GetCacheToken();
-                // groupName is inserted into the query string as given.
-                IDictionary<string, string> _options = FormOptions(path: $"api/gruposChat?nombre={groupName}");
+                IDictionary<string, string> _options = FormOptions(path: $"api/gruposChat?nombre={Uri.EscapeDataString(groupName)}");
                 _options.Add("useNewApi", "true");
 
                 var (isSuccess, response, error) = await GetWithResponse<ChatGroupsResppnse>(string.Empty, _options);

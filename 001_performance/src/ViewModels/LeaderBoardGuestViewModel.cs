@@ -239,16 +239,13 @@ namespace performance.ViewModels
                         // Users are ordered by level, highest first; a missing response, data or
                         // user list leaves users null.
                         var users = response?.Data?.Usuarios?.OrderByDescending(u => u.NivelInt)?.ToList();
-                        if(users?.Count > 0)
-                            First = users?[0];
-                        if (users?.Count > 1)
-                            Second = users?[1];
-                        if (users?.Count > 2)
-                            Third = users?[2];
+                        First = users?.Count > 0 ? users[0] : null;
+                        Second = users?.Count > 1 ? users[1] : null;
+                        Third = users?.Count > 2 ? users[2] : null;
 
                         // The podium users are taken out so the list shows only fourth place
-                        // onward. If fewer than three users came back, a podium slot keeps the
-                        // user from an earlier load and removing it finds nothing.
+                        // onward. If fewer than three users came back, a podium slot is empty and
+                        // removing it finds nothing.
                         users?.Remove(First);
                         users?.Remove(Second);
                         users?.Remove(Third);

@@ -222,16 +222,19 @@ namespace performance.ViewModels
 
                 try
                 {
-                    if (string.IsNullOrEmpty(dataUser.Data.Usuario.Nombre) && !messageError)
+                    if (string.IsNullOrEmpty(dataUser.Data.Usuario.Nombre))
                     {
-                        messageError = true;
-
                         IsBusy = false;
                         alredyTaped = false;
 
                         DependencyService.Get<Interfaces.IGoogleManager>().LogOut(null);
 
-                        await Application.Current.MainPage.DisplayAlert(AppResources.GrupoDorvafenName, "Correo inválido, intenta de nuevo.", "Ok");
+                        // A second call for the same sign-in shows the message once and accepts nothing.
+                        if (!messageError)
+                        {
+                            messageError = true;
+                            await Application.Current.MainPage.DisplayAlert(AppResources.GrupoDorvafenName, "Correo inválido, intenta de nuevo.", "Ok");
+                        }
                     }
                     else
                     {
@@ -352,16 +355,19 @@ namespace performance.ViewModels
                 {
                     try
                     {
-                        if (string.IsNullOrEmpty(dataUser?.Data?.Usuario?.Nombre) && !messageError)
+                        if (string.IsNullOrEmpty(dataUser?.Data?.Usuario?.Nombre))
                         {
-                            messageError = true;
-
                             IsBusy = false;
                             alredyTaped = false;
 
                             DependencyService.Get<Interfaces.IGoogleManager>().LogOut(null);
 
-                            await Application.Current.MainPage.DisplayAlert(AppResources.GrupoDorvafenName, "Correo inválido, intenta de nuevo.", "Ok");
+                            // A second call for the same sign-in shows the message once and accepts nothing.
+                            if (!messageError)
+                            {
+                                messageError = true;
+                                await Application.Current.MainPage.DisplayAlert(AppResources.GrupoDorvafenName, "Correo inválido, intenta de nuevo.", "Ok");
+                            }
                         }
                         else
                         {

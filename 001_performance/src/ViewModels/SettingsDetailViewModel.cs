@@ -168,10 +168,9 @@ namespace performance.ViewModels
                 {
                     if (legalesResponse != null)
                     {
-                        // A null Data or Legales makes the foreach throw, because the
-                        // null-conditional yields null instead of an empty list. If no item
-                        // matches the option, ContentStr keeps its earlier value.
-                        foreach (PolicesDataItem iData in legalesResponse?.Data?.Legales)
+                        // A null Data or Legales gives no items. If no item matches the option,
+                        // ContentStr keeps its earlier value.
+                        foreach (PolicesDataItem iData in legalesResponse?.Data?.Legales ?? new System.Collections.Generic.List<PolicesDataItem>())
                         {
 
                             // Id 1 carries the terms text and Id 2 the privacy notice. The

@@ -177,12 +177,12 @@ namespace performance.ViewModels
 
             if (IsSuccess)
             {
-                // A successful reply with no body sets Version to null on Android and iOS. Other
-                // platforms, and any failed call, use the installed version.
+                // A successful reply with no body, other platforms and any failed call use the
+                // installed version.
                 if (Device.RuntimePlatform == "Android")
-                    Version = versionResponse?.AndroidVersion;
+                    Version = versionResponse?.AndroidVersion ?? VersionTracking.CurrentVersion;
                 else if (Device.RuntimePlatform == "iOS")
-                    Version = versionResponse?.IosVersion;
+                    Version = versionResponse?.IosVersion ?? VersionTracking.CurrentVersion;
                 else
                     Version = VersionTracking.CurrentVersion;
             }

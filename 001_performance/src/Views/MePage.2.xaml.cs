@@ -43,9 +43,8 @@ namespace performance.Views
                     fourthImage.Source = user.Badges[3].Imagen;
                     candado4.Source = null;
                 }
-                // Only the first five badges are shown; with more than five, the fifth slot stays
-                // locked because this test needs exactly five.
-                if (user.Badges.Count == 5)
+                // Only the first five badges are shown.
+                if (user.Badges.Count >= 5)
                 {
                     fifthImage.Source = user.Badges[4].Imagen;
                     candado5.Source = null;

@@ -18,6 +18,8 @@ namespace performance.Views.Home
             NavigationPage.SetHasNavigationBar(this, false);
             Application.Current?.MainPage?.SetValue(NavigationPage.BarTextColorProperty, Color.White);
             BindingContext = new HomeGuestViewModel();
+            // The bottle's width is only known after layout, so the bubble is placed again then.
+            bottleImage.SizeChanged += (s, e) => bubbleItem.Margin = new Thickness(-bottleImage.Width / 4, 0, 0, 0);
             // Also repeated in OnAppearing, so returning to this page rechecks game activation.
             App.CheckGameActivation();
             
@@ -32,9 +34,9 @@ namespace performance.Views.Home
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Runs on each appearance because the bottle's width is only known after layout;
-            // before the first layout pass Width is -1, giving a tiny positive margin. The bubble
-            // is pulled left by a quarter of the bottle's width.
+            // Runs on each appearance; before the first layout pass Width is -1, and the bottle's
+            // SizeChanged places the bubble once it is measured. The bubble is pulled left by a
+            // quarter of the bottle's width.
             bubbleItem.Margin = new Thickness(-bottleImage.Width/4, 0, 0, 0);
             App.CheckGameActivation();
             Application.Current?.MainPage?.SetValue(NavigationPage.BarTextColorProperty, Color.White);

@@ -38,8 +38,8 @@ namespace performance.Views.Reconocimientos
 
         void PublishWallPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Runs on every change of SafeAreaInsets, so bottomView gains another inset each time;
-            // padding is added to, not reset.
+            // Runs on every change of SafeAreaInsets; the bottom padding is set from the XAML's 7
+            // and the inset, not added to.
             if (e.PropertyName == "SafeAreaInsets")
             {
                 var inset = On<iOS>().SafeAreaInsets();
@@ -53,7 +53,7 @@ namespace performance.Views.Reconocimientos
                         inset.Bottom -= 4;
                     }
 
-                    bottomView.Padding = new Thickness(bottomView.Padding.Left, bottomView.Padding.Top, bottomView.Padding.Right, bottomView.Padding.Bottom + inset.Bottom);
+                    bottomView.Padding = new Thickness(bottomView.Padding.Left, bottomView.Padding.Top, bottomView.Padding.Right, 7 + inset.Bottom);
 
                     // Shares the trimmed insets app-wide through the resource dictionary.
                     Application.Current.Resources["SafeAreaInsets"] = inset;

@@ -35,11 +35,10 @@ namespace performance.Views.Reconocimientos
                     {
                         safeInset.Bottom -= 4;
                     }
-                    // Adds to the existing bottom padding instead of replacing it, so each
-                    // SafeAreaInsets change grows the padding again. With a 34 inset and 4 held
-                    // back, each change adds 30.
+                    // Sets the bottom padding on each SafeAreaInsets change. With a 34 inset and
+                    // 4 held back, it is 30.
                     bottomView.Padding = new Thickness(bottomView.Padding.Left, bottomView.Padding.Top,
-                                                      bottomView.Padding.Right, bottomView.Padding.Bottom + safeInset.Bottom);
+                                                      bottomView.Padding.Right, safeInset.Bottom);
 
 
                 }

@@ -50,9 +50,8 @@ namespace performance.Views.Wall
                         safeAreaInsets.Bottom -= 4;
                     }
 
-                    // Padding is added to the current value, so each SafeAreaInsets change grows
-                    // the bottom padding again.
-                    bottomView.Padding = new Thickness(bottomView.Padding.Left, bottomView.Padding.Top, bottomView.Padding.Right, bottomView.Padding.Bottom + safeAreaInsets.Bottom);
+                    // The bottom padding is set, not added to, on each SafeAreaInsets change.
+                    bottomView.Padding = new Thickness(bottomView.Padding.Left, bottomView.Padding.Top, bottomView.Padding.Right, safeAreaInsets.Bottom);
 
                     // Stored in application resources so other views can read the adjusted insets.
                     Application.Current.Resources["SafeAreaInsets"] = safeAreaInsets;

@@ -31,11 +31,11 @@ namespace performance.Views.Wall {
 					this.topView.HeightRequest = SafeAreaInsets.Top;
 
 					// Takes 4 units off the bottom inset before it becomes padding, so an inset of
-					// 34 adds 30. Insets of 4 or less are added unchanged.
+					// 34 pads 30. Insets of 4 or less are used unchanged.
 					if (SafeAreaInsets.Bottom > 4) {
 						 SafeAreaInsets.Bottom -= 4;
 					}
-					this.bottomView.Padding = new Thickness(this.bottomView.Padding.Left, this.bottomView.Padding.Top, this.bottomView.Padding.Right, this.bottomView.Padding.Bottom + SafeAreaInsets.Bottom);
+					this.bottomView.Padding = new Thickness(this.bottomView.Padding.Left, this.bottomView.Padding.Top, this.bottomView.Padding.Right, SafeAreaInsets.Bottom);
 				}
 			}
 		}
