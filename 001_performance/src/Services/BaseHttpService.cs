@@ -378,8 +378,8 @@ namespace performance.Services
         /// <summary>
         /// Sends one request on a throwaway client and maps transport failures to synthetic status
         /// codes. Failures under 30 seconds become 408 and slower ones become 400; the client
-        /// timeout gives 408. Any other exception is only logged, and the method then returns null. Among the callers shown,
-        /// only InsertWithResponse checks for that null.
+        /// timeout gives 408. Any other exception is only logged, and the method then returns
+        /// null. Among the callers shown, only InsertWithResponse checks for that null.
         /// </summary>
         private async Task<HttpResponseMessage> GetResponseAsync(HttpRequestMessage request)
         {
