@@ -26,10 +26,6 @@ namespace performance.Tests
 
         static SessionManager Session => SessionManager.Instance;
 
-        class Service : BaseHttpService
-        {
-        }
-
         /// <summary>A web server on this machine that answers every request with the status and body given, or
         /// never when the status is null; the request lines it hears go to <paramref name="heard"/>.</summary>
         static string Serve(string status, string body = "", List<string> heard = null)
@@ -121,7 +117,7 @@ namespace performance.Tests
         public async Task AnErrorPageOrNoAnswerIsAFailureAndAJsonApiDocumentKeepsItsIdInThePath()
         {
             var page = "<html><body>Error</body></html>";
-            var service = new Service { BaseUrl = Serve("422 Unprocessable Entity", page) };
+            var service = new BuildingBlocksTests.Service { BaseUrl = Serve("422 Unprocessable Entity", page) };
             Assert.False((await service.GetWithResponse<WallReponse>(string.Empty, service.FormOptions(path: "api/publicaciones"))).Item1);
 
             service.BaseUrl = Serve("500 Internal Server Error", page);

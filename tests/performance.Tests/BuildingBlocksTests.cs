@@ -10,7 +10,7 @@ namespace performance.Tests
 {
     public class BuildingBlocksTests
     {
-        class Service : BaseHttpService
+        internal class Service : BaseHttpService
         {
         }
 
