@@ -84,11 +84,9 @@ namespace performance.Droid
             {
                 string category = intent.Extras.GetString("category", string.Empty);
 
-                bool isInt = int.TryParse(category, out int category_int);
-
                 // Category must parse as an int, e.g. "3" passes while "news" or an empty value
                 // drops the tap.
-                if (!string.IsNullOrWhiteSpace(category) && isInt)
+                if (!string.IsNullOrWhiteSpace(category) && int.TryParse(category, out _))
                 {
                     string id = intent.Extras.GetString("action_notification_id", string.Empty);
                     string title = intent.Extras.GetString("title", string.Empty);
@@ -139,10 +137,8 @@ namespace performance.Droid
                 {
                     string category = intent.Extras.GetString("category", string.Empty);
 
-                    bool isInt = int.TryParse(category, out int category_int);
-
                     // Same rule as OnNewIntent: only a numeric category is stored.
-                    if (!string.IsNullOrWhiteSpace(category) && isInt)
+                    if (!string.IsNullOrWhiteSpace(category) && int.TryParse(category, out _))
                     {
                         string id = intent.Extras.GetString("action_notification_id", string.Empty);
                         string title = intent.Extras.GetString("title", string.Empty);

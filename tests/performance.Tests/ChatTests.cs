@@ -195,7 +195,7 @@ namespace performance.Tests
             at.Child("m1").SetValue(HelperMap.ChatMessageModelToMap(Text("Hola", "2", "2025-05-14 09:30:00")));
             string m2 = Key();
             at.Child(m2).SetValue(HelperMap.ChatMessageModelToMap(new ChatMessage { Message = Convert.ToBase64String(new byte[] { 7, 8 }), MessageType = ChatMessage.ImageType, SenderUser = "2" }));
-            foreach (var message in new[] { HelperMap.MapToChatMessageModel(Read(at.Child("m1"))), HelperMap.MapToChatMessageModel2(Read(at.Child("m1"))) })
+            foreach (var message in new[] { HelperMap.MapToChatMessageModel(Read(at.Child("m1"))), HelperMap.MapValueToChatMessageModel(Read(at.Child("m1"))) })
                 Assert.Equal(("m1", "Hola", "Text", "2", "2025-05-14 09:30:00", "enviado"), (message.Id, message.Message, message.MessageType, message.SenderUser, message.DateTimeStr, message.Status));
             Assert.Equal(new byte[] { 7, 8 }, File.ReadAllBytes(HelperMap.MapToChatMessageModel(Read(at.Child(m2))).Imagefile));
         }
@@ -206,9 +206,9 @@ namespace performance.Tests
             var at = Root.Child(Key()).Child("g1");
             var channel = new ChannelConversation { Id = "g1", Name = "Ventas", LastMessage = "Hola", MessageType = "Text", SenderId = "2", Timestamp = "2025-05-14 09:30:00" };
             at.UpdateChildren(HelperMap.FromChannelConvToDictionary(channel));
-            at.UpdateChildren(HelperMap.FromChannelConvToDictionary2(channel));
-            at.Child("members/1").UpdateChildren(HelperMap.FromKeyValueToDic3("active", false, "unreadmessages", 4));
-            at.Child("members/2").UpdateChildren(HelperMap.FromKeyValueToDic3("active", true, "unreadmessages", 0));
+            at.UpdateChildren(HelperMap.FromChannelConvToSummaryDictionary(channel));
+            at.Child("members/1").UpdateChildren(HelperMap.FromKeyValueToDic("active", false, "unreadmessages", 4));
+            at.Child("members/2").UpdateChildren(HelperMap.FromKeyValueToDic("active", true, "unreadmessages", 0));
 
             AppMobileSettings.UserID = "1";
             var read = HelperMap.MapToUserConversationModel(Read(at), true);

@@ -57,7 +57,7 @@ namespace performance.Droid.Helper
         /// Channel summary for list views: it carries the last message and sender details but no id
         /// or description. Blank fields are skipped as above.
         /// </summary>
-        public static Dictionary<string, JavaObject> FromChannelConvToDictionary2(ChannelConversation m)
+        public static Dictionary<string, JavaObject> FromChannelConvToSummaryDictionary(ChannelConversation m)
         {
             if (m != null)
             {
@@ -185,7 +185,7 @@ namespace performance.Droid.Helper
         /// <summary>
         /// If key1 equals key2, Dictionary.Add throws ArgumentException on the second add.
         /// </summary>
-        public static Dictionary<string, JavaObject> FromKeyValueToDic2(string key1, string value1, string key2, string value2)
+        public static Dictionary<string, JavaObject> FromKeyValueToDic(string key1, string value1, string key2, string value2)
         {
             Dictionary<string, JavaObject> hm = new Dictionary<string, JavaObject>();
             hm.Add(key1, new JavaString(value1));
@@ -196,7 +196,7 @@ namespace performance.Droid.Helper
         /// <summary>
         /// Throws ArgumentException when both keys are the same.
         /// </summary>
-        public static Dictionary<string, JavaObject> FromKeyValueToDic3(string key1, bool value1, string key2, int value2)
+        public static Dictionary<string, JavaObject> FromKeyValueToDic(string key1, bool value1, string key2, int value2)
         {
             Dictionary<string, JavaObject> hm = new Dictionary<string, JavaObject>();
             hm.Add(key1, new JavaBoolean(value1));
@@ -233,7 +233,7 @@ namespace performance.Droid.Helper
         /// <summary>
         /// With equal keys the second value overwrites the first.
         /// </summary>
-        public static HashMap FromMemberConvToDic2(string key1, string value1, string key2, string value2)
+        public static HashMap FromMemberConvToDic(string key1, string value1, string key2, string value2)
         {
             HashMap hm = new HashMap();
             hm.Put(new JavaString(key1), new JavaString(value1));
@@ -549,21 +549,21 @@ namespace performance.Droid.Helper
 
                         if (members != null)
                         {
-                            var dic = members as JavaDictionary;
-                            if (dic != null)
+                            var membersMap = members as JavaDictionary;
+                            if (membersMap != null)
                             {
                                 // Indexing with the current user's id. A missing entry gives null
                                 // here, and any exception is swallowed, so lookup failures fall
                                 // back to the defaults.
-                                var dic2 = dic[AppMobileSettings.UserID];
-                                if (dic2 != null)
+                                var member = membersMap[AppMobileSettings.UserID];
+                                if (member != null)
                                 {
-                                    var dic3 = dic2 as JavaDictionary;
-                                    if (dic3 != null)
+                                    var memberMap = member as JavaDictionary;
+                                    if (memberMap != null)
                                     {
-                                        strActive = dic3["active"]?.ToString();
+                                        strActive = memberMap["active"]?.ToString();
                                         active = (strActive == "true" || strActive == "1");                                        
-                                        strUnreadMessages = dic3["unreadmessages"]?.ToString();
+                                        strUnreadMessages = memberMap["unreadmessages"]?.ToString();
                                     }
                                 }
                             }
@@ -610,7 +610,7 @@ namespace performance.Droid.Helper
         /// Reads all fields from one dictionary value instead of one Child lookup per field. A
         /// snapshot whose value is not a map, such as a bare string, gives null.
         /// </summary>
-        public static ChatMessage MapToChatMessageModel2(DataSnapshot dataSnapshot)
+        public static ChatMessage MapValueToChatMessageModel(DataSnapshot dataSnapshot)
         {
             if (dataSnapshot != null)
             {

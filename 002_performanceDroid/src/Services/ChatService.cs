@@ -91,7 +91,7 @@ namespace performance.Droid.Services
 
             var channelRef = Root.Child(Channels).Child(channel.Id);
             await channelRef.UpdateChildren(HelperMap.FromChannelConvToDictionary(channel));
-            await channelRef.UpdateChildren(HelperMap.FromChannelConvToDictionary2(channel));
+            await channelRef.UpdateChildren(HelperMap.FromChannelConvToSummaryDictionary(channel));
             foreach (var memberId in memberIds)
             {
                 var memberRef = channelRef.Child(Members).Child(memberId);
@@ -103,7 +103,7 @@ namespace performance.Droid.Services
                 var member = await Read(memberRef);
                 bool open = member.Child(ActiveKey).GetValue(true)?.ToString() == "true";
                 int.TryParse(member.Child(UnreadKey).GetValue(true)?.ToString(), out int unread);
-                await memberRef.UpdateChildren(HelperMap.FromKeyValueToDic3(ActiveKey, open, UnreadKey, open ? 0 : unread + 1));
+                await memberRef.UpdateChildren(HelperMap.FromKeyValueToDic(ActiveKey, open, UnreadKey, open ? 0 : unread + 1));
             }
         }
 
@@ -114,7 +114,7 @@ namespace performance.Droid.Services
             await SetActive(Root.Child(Channels).Child(channelId).Child(Members).Child(userId), active);
 
         static Task SetActive(DatabaseReference reference, bool active) =>
-            reference.UpdateChildren(active ? HelperMap.FromKeyValueToDic3(ActiveKey, true, UnreadKey, 0) : HelperMap.FromKeyValueToDic(ActiveKey, false));
+            reference.UpdateChildren(active ? HelperMap.FromKeyValueToDic(ActiveKey, true, UnreadKey, 0) : HelperMap.FromKeyValueToDic(ActiveKey, false));
 
         static Task<DataSnapshot> Read(DatabaseReference reference)
         {

@@ -43,8 +43,7 @@ namespace performance.Droid.Services
         /// </summary>
         public void CloseApplication()
         {
-            var activity = (Android.App.Activity)MainActivity.Instance;
-            activity.FinishAffinity();
+            MainActivity.Instance.FinishAffinity();
         }
 
         public string HardwareMode()
