@@ -200,7 +200,7 @@ namespace performance.Services
 
 
 
-        public async Task<HttpResponseMessage> Insermnbnt(Uri url, IDictionary<string, string> headers = null, object requestData = null)
+        public async Task<HttpResponseMessage> Insert(Uri url, IDictionary<string, string> headers = null, object requestData = null)
         {
             HttpMethod method = HttpMethod.Post;
             string data = requestData == null ? null : requestData is string ? requestData.ToString() : JsonConvert.SerializeObject(requestData, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
@@ -307,8 +307,7 @@ namespace performance.Services
                     }
                 }
 
-                HttpResponseMessage response = await GetResponseAsync(request);
-                return response;
+                return await GetResponseAsync(request);
             }
         }
 
@@ -370,8 +369,7 @@ namespace performance.Services
                     }
                 }
 
-                HttpResponseMessage response = await GetResponseAsync(request);
-                return response;
+                return await GetResponseAsync(request);
             }
         }
 
@@ -512,8 +510,7 @@ namespace performance.Services
                         {
                             // A body that cannot be parsed still counts as success. The error slot
                             // then carries an empty TError instead of the parsed value.
-                            TError Terrors = new TError();
-                            return (true, default, Terrors);
+                            return (true, default, new TError());
                         }
                     }
                     else
@@ -609,7 +606,7 @@ namespace performance.Services
             var useNewApi = options.ContainsKey("useNewApi") ? 1 : 0;
             // The options are also sent as headers here, including "url" and "useNewApi" when
             // present.
-            HttpResponseMessage response = await Insermnbnt(urlUI, options, jo);
+            HttpResponseMessage response = await Insert(urlUI, options, jo);
             var responseAsString = string.Empty;
             try
             {
@@ -897,7 +894,6 @@ namespace performance.Services
 
         public async Task<(bool, T, TError)> GetWithResponse<T>(object obj = null, IDictionary<string, string> options = null)
         {
-            var strReturn = string.Empty;
             if (obj == null)
             {
                 obj = string.Empty;
@@ -947,22 +943,20 @@ namespace performance.Services
 
             // The parsed body is sent as JSON content even though this is a GET.
             HttpResponseMessage response = await Get(urlUI, options, jo);
-            var json = string.Empty;
 
             // The body is read once before the status check so the 500 and 422 branches can use
             // it.
-            json = response.Content != null ? await response.Content.ReadAsStringAsync() : string.Empty;
+            var json = response.Content != null ? await response.Content.ReadAsStringAsync() : string.Empty;
             if (response.IsSuccessStatusCode)
             {
                 if (response.Content != null)
                 {
                     var responseAsString = await response.Content.ReadAsStringAsync();
-                    strReturn = responseAsString;
                     try
                     {
-                        if (!string.IsNullOrEmpty(strReturn))
+                        if (!string.IsNullOrEmpty(responseAsString))
                         {
-                            return (true, JsonConvert.DeserializeObject<T>(strReturn, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore }), default);
+                            return (true, JsonConvert.DeserializeObject<T>(responseAsString, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore }), default);
                         }
                         else
                         {
@@ -1056,7 +1050,7 @@ namespace performance.Services
         public async Task<(bool, T, TError)> UpdateWithResponse<T>(object obj, IDictionary<string, string> options = null)
         {
             JObject jo = null;
-            var formatException = false;
+            var mentionsId = false;
 
             if (obj == null)
             {
@@ -1072,14 +1066,13 @@ namespace performance.Services
                 var jsonStr = (string)obj;
                 // Set when the raw text mentions an id key. It allows the text-scan fallback below
                 // to run if parsing through JObject yields no integer id.
-                formatException = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
-                jo = JsonConvert.DeserializeObject<JObject>((string)obj, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
+                mentionsId = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
+                jo = JsonConvert.DeserializeObject<JObject>(jsonStr, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
             }
             else
             {
                 var objString = JsonConvert.SerializeObject(obj, new JsonApiSerializerSettings());
-                var jsonStr = objString;
-                formatException = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
+                mentionsId = objString.Contains("'id'") || objString.Contains("\"id\"");
                 jo = JsonConvert.DeserializeObject<JObject>(objString, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
             }
 
@@ -1120,7 +1113,7 @@ namespace performance.Services
                     id = null;
                 }
             }
-            if (formatException && id == null)
+            if (mentionsId && id == null)
             {
                 try
                 {
@@ -1169,7 +1162,7 @@ namespace performance.Services
             // With no "url" option the path is /v3/{type}/{id}. For type "users__photos" and id 5
             // that gives /v3/users/photos/5. With no id it gives /v3/users/photos/ with a trailing
             // slash.
-            var url = options?.ContainsKey("url") ?? false ? options["url"]?.ToString() : string.Format("/v3/{0}/{1}", type, id.HasValue ? id.HasValue ? id.GetValueOrDefault().ToString() : null : string.Empty);
+            var url = options?.ContainsKey("url") ?? false ? options["url"]?.ToString() : string.Format("/v3/{0}/{1}", type, id.HasValue ? id.GetValueOrDefault().ToString() : string.Empty);
             #endregion
             var urlUI = new Uri(string.Format(BaseUrl + "" + url));
             // The options dictionary doubles as the extra header set, so every option, including
@@ -1217,7 +1210,7 @@ namespace performance.Services
         public async Task<(bool, T, TError)> DeleteWithResponse<T>(object obj, IDictionary<string, string> options = null)
         {
             JObject jo = null;
-            var formatException = false;
+            var mentionsId = false;
 
             if (obj == null)
             {
@@ -1231,14 +1224,13 @@ namespace performance.Services
             if (obj is string)
             {
                 var jsonStr = (string)obj;
-                formatException = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
-                jo = JsonConvert.DeserializeObject<JObject>((string)obj, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
+                mentionsId = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
+                jo = JsonConvert.DeserializeObject<JObject>(jsonStr, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
             }
             else
             {
                 var objString = JsonConvert.SerializeObject(obj, new JsonApiSerializerSettings());
-                var jsonStr = objString;
-                formatException = jsonStr.Contains("'id'") || jsonStr.Contains("\"id\"");
+                mentionsId = objString.Contains("'id'") || objString.Contains("\"id\"");
                 jo = JsonConvert.DeserializeObject<JObject>(objString, new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
             }
 
@@ -1279,7 +1271,7 @@ namespace performance.Services
                     id = null;
                 }
             }
-            if (formatException && id == null)
+            if (mentionsId && id == null)
             {
                 try
                 {
@@ -1323,7 +1315,7 @@ namespace performance.Services
             #region Url
             // Same path rule as the update: /v3/{type}/{id}, or a trailing slash when no id was
             // found.
-            var url = options?.ContainsKey("url") ?? false ? options["url"]?.ToString() : string.Format("/v3/{0}/{1}", type, id.HasValue ? id.HasValue ? id.GetValueOrDefault().ToString() : null : string.Empty);
+            var url = options?.ContainsKey("url") ?? false ? options["url"]?.ToString() : string.Format("/v3/{0}/{1}", type, id.HasValue ? id.GetValueOrDefault().ToString() : string.Empty);
             #endregion
             var urlUI = new Uri(string.Format(BaseUrl + "" + url));
             HttpResponseMessage response = await Delete(urlUI, options, jo);
@@ -1395,11 +1387,11 @@ namespace performance.Services
             string strIdParent = "id";
             // The id key is chosen from the call options, then from the instance options, and must
             // map to a non-null value in parent. Otherwise "id" is used.
-            if (options.ContainsKey("key") && options["key"] != null && options["key"] != null && parent.ContainsKey(options["key"]) && parent[options["key"].ToString()] != null)
+            if (options.ContainsKey("key") && options["key"] != null && parent.ContainsKey(options["key"]) && parent[options["key"].ToString()] != null)
             {
                 strIdParent = options["key"].ToString();
             }
-            else if (this.options.ContainsKey("key") && this.options["key"] != null && this.options["key"] != null && parent.ContainsKey(this.options["key"].ToString()) && parent[this.options["key"].ToString()] != null)
+            else if (this.options.ContainsKey("key") && this.options["key"] != null && parent.ContainsKey(this.options["key"].ToString()) && parent[this.options["key"].ToString()] != null)
             {
                 strIdParent = this.options["key"];
             }
