@@ -48,14 +48,14 @@ namespace performance.Services
             BaseUrl = baseUrl;
 
             string user = string.Empty;
-            string password = "passwd";
-            string strrequest = string.Empty;
+            string passwordKey = "passwd";
+            string secret = string.Empty;
             IDictionary<string, string> _options = FormOptions(path: "token");
 
 
             user = "pc";
-            password = "contrasena";
-            strrequest = "YOUR_API_SECRET";
+            passwordKey = "contrasena";
+            secret = "YOUR_API_SECRET";
 
 
 
@@ -63,7 +63,7 @@ namespace performance.Services
             // The first attempt identifies the caller with the 'usuario' field.
             string json = @"{
                 'usuario':'" + user + @"',
-                '" + password + @"':'" + strrequest + @"'
+                '" + passwordKey + @"':'" + secret + @"'
                 }";
 
             // Both a failed request and a successful response with a missing or empty token lead
@@ -72,14 +72,14 @@ namespace performance.Services
             if (!isSuccess || string.IsNullOrEmpty(response?.Token))
             {
                 user = "pc";
-                password = "passwd";
-                strrequest = "YOUR_API_SECRET";
+                passwordKey = "passwd";
+                secret = "YOUR_API_SECRET";
 
                 // The second attempt sends the same shape but with the field named 'correo'
                 // instead of 'usuario'.
                 json = @"{
                 'correo':'" + user + @"',
-                '" + password + @"':'" + strrequest + @"'
+                '" + passwordKey + @"':'" + secret + @"'
                 }";
                 (isSuccess, response, _) = await InsertWithResponse<AuthenticateResponse>(json, _options);
                 // Only isSuccess is checked on this attempt, so a successful response without a
@@ -312,8 +312,7 @@ namespace performance.Services
                     { "correo", email }
                 });
 
-                var (isSuccess, response, error2) = await InsertWithResponse<LoginReponse, ErrorLoginResponse>(json, _options);
-                return (isSuccess, response, error2);
+                return await InsertWithResponse<LoginReponse, ErrorLoginResponse>(json, _options);
             }
             catch (Exception ex)
             {
@@ -335,13 +334,13 @@ namespace performance.Services
                 _options.Add("useNewApi", "true");
                 // Sends the file found at imagePath as a multipart upload under the field name
                 // "imagen", to the same path GetProfile reads.
-                var (isSuccess, response, error2) = await UpdateUploadFileWithResponse<string>(null, _options, imagePath, "imagen");
+                var (isSuccess, response, error) = await UpdateUploadFileWithResponse<string>(null, _options, imagePath, "imagen");
                 if (isSuccess)
                 {
                     // isSaved just mirrors isSuccess. The response body is not inspected.
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -477,12 +476,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/publicaciones");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -514,12 +513,12 @@ namespace performance.Services
                 _options.Add("useNewApi", "true");
 
                 // Uses the upload call, not a JSON insert, because the image travels as a file.
-                var (isSuccess, response, error2) = await InsertUploadFileWithResponse<object>(reqParam, _options, imagen, "imagen");
+                var (isSuccess, response, error) = await InsertUploadFileWithResponse<object>(reqParam, _options, imagen, "imagen");
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -551,12 +550,12 @@ namespace performance.Services
 
                 // The error type is given explicitly here. On success the error slot is forced to
                 // null rather than passed through.
-                var (isSuccess, response, error2) = await InsertWithResponse<object, TError>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object, TError>(strrequest, _options);
                 if (isSuccess)
                 {
                     return (isSuccess, true, null);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -590,12 +589,12 @@ namespace performance.Services
                 // No "useNewApi" option is added for this path, unlike LikePost.
                 IDictionary<string, string> _options = FormOptions(path: "api/likes");
 
-                var (isSuccess, response, error2) = await DeleteWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await DeleteWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -842,12 +841,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/lineaconfianza");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -873,12 +872,12 @@ namespace performance.Services
                 _options.Add("useNewApi", "true");
 
                 // A null body is passed because the query string carries both filters.
-                var (isSuccess, response, error2) = await GetWithResponse<List<CommentsDataItem>>(null, _options);
+                var (isSuccess, response, error) = await GetWithResponse<List<CommentsDataItem>>(null, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, response, error2);
+                    return (isSuccess, response, error);
                 }
-                return (isSuccess, null, error2);
+                return (isSuccess, null, error);
             }
             catch (Exception)
             {
@@ -909,12 +908,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/comentarios");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -938,12 +937,12 @@ namespace performance.Services
                 _options.Add("useNewApi", "true");
 
                 // The comment id travels in the path, so no body is sent with the delete.
-                var (isSuccess, response, error2) = await DeleteWithResponse<object>(null, _options);
+                var (isSuccess, response, error) = await DeleteWithResponse<object>(null, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -975,12 +974,12 @@ namespace performance.Services
 
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -1002,12 +1001,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: $"api/publicaciones/{idpublication}");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await DeleteWithResponse<object>(null, _options);
+                var (isSuccess, response, error) = await DeleteWithResponse<object>(null, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -1119,10 +1118,10 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/validar-pin");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object, ErrorValidatePinResponse>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object, ErrorValidatePinResponse>(strrequest, _options);
                 // The second flag always equals isSuccess. Failure details arrive only in the
                 // typed ErrorValidatePinResponse.
-                return (isSuccess, isSuccess, error2);
+                return (isSuccess, isSuccess, error);
             }
             catch (Exception)
             {
@@ -1286,12 +1285,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/registro-dispositivo");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
@@ -1321,12 +1320,12 @@ namespace performance.Services
                 IDictionary<string, string> _options = FormOptions(path: "api/juego/puntos");
                 _options.Add("useNewApi", "true");
 
-                var (isSuccess, response, error2) = await InsertWithResponse<object>(strrequest, _options);
+                var (isSuccess, response, error) = await InsertWithResponse<object>(strrequest, _options);
                 if (isSuccess)
                 {
-                    return (isSuccess, true, error2);
+                    return (isSuccess, true, error);
                 }
-                return (isSuccess, false, error2);
+                return (isSuccess, false, error);
             }
             catch (Exception)
             {
