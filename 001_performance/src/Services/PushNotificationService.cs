@@ -8,6 +8,7 @@ using Plugin.FirebasePushNotification.Abstractions;
 using Xamarin.Forms;
 using performance.Configure;
 using performance.Helpers;
+using performance.Models;
 using System.Net.Http;
 using System.Text;
 using System.Collections.Generic;
@@ -165,7 +166,7 @@ namespace performance.Services
 						{
 							{ MessageIdKey, messageid },
 							{ MemberIdKey, memberid },
-							{ CategoryKey, string.Format("{0}", 60) }
+							{ CategoryKey, string.Format("{0}", (int)PushNotificationCategory.Chat) }
 						}
 					}
 				};
@@ -242,7 +243,7 @@ namespace performance.Services
 						{
 							{ MessageIdKey, messageid },
 							{ MemberIdKey, memberid },
-							{ CategoryKey, string.Format("{0}", 60) }
+							{ CategoryKey, string.Format("{0}", (int)PushNotificationCategory.Chat) }
 						}
 					}
 				};
@@ -297,25 +298,25 @@ namespace performance.Services
 				// "'topic_a' in topics || 'topic_b' in topics". Names are not prefixed or escaped,
 				// so an empty list yields an empty condition, and a null list throws and is caught
 				// below.
-				var conditior = string.Empty;
+				var condition = string.Empty;
 
 				foreach(var channel in channels)
                 {
 					// The separator goes only between entries, so there is none before the first
 					// or after the last.
-					if(!string.IsNullOrWhiteSpace(conditior))
+					if(!string.IsNullOrWhiteSpace(condition))
 					{
-						conditior += " || ";
+						condition += " || ";
 					}
 
-					conditior += "'" + channel + "' in topics";
+					condition += "'" + channel + "' in topics";
 				}
 
 				// Create message body
 				JObject body = new JObject
 				{
 					{
-						"condition", conditior
+						"condition", condition
 					},
 					{
 						"notification",
@@ -332,7 +333,7 @@ namespace performance.Services
 						{
 							{ MessageIdKey, messageid },
 							{ MemberIdKey, memberid },
-							{ CategoryKey, string.Format("{0}", 60) }
+							{ CategoryKey, string.Format("{0}", (int)PushNotificationCategory.Chat) }
 						}
 					}
 				};
@@ -407,7 +408,7 @@ namespace performance.Services
 							{ MessageIdKey, messageid },
 							{ MemberIdKey, memberid },
 							{ ChannelId, channelid },
-							{ CategoryKey, string.Format("{0}", 70) }
+							{ CategoryKey, string.Format("{0}", (int)PushNotificationCategory.ChatGroup) }
 						}
 					}
 				};
@@ -482,7 +483,7 @@ namespace performance.Services
 							{ MessageIdKey, messageid },
 							{ MemberIdKey, memberid },
 							{ ChannelId, channelid },
-							{ CategoryKey, string.Format("{0}", 70) }
+							{ CategoryKey, string.Format("{0}", (int)PushNotificationCategory.ChatGroup) }
 						}
 					}
 				};
