@@ -310,16 +310,16 @@ namespace performance
 
             // This looks at the top page of the current main page's stack, not at AppNavigation,
             // so it reflects what the user sees right now.
-            var router = Current?.MainPage?.Navigation?.NavigationStack?.LastOrDefault();
+            var topPage = Current?.MainPage?.Navigation?.NavigationStack?.LastOrDefault();
             // The home pages stay put and only refresh their online indicator.
-            if (router is HomePage homePage)
+            if (topPage is HomePage homePage)
             {
-                (router as HomePage).UpdateInternetAvailability();
+                homePage.UpdateInternetAvailability();
             }
-            else if (router is Views.Home.HomeGuestPage guestPage)
+            else if (topPage is Views.Home.HomeGuestPage guestPage)
                 guestPage.UpdateInternetAvailability();
             else
-            if (!(router is GamePage) && !IsInternetAvailable)
+            if (!(topPage is GamePage) && !IsInternetAvailable)
             {
                 // Connectivity events may come from a background thread, so navigation is
                 // marshalled to the UI thread.
