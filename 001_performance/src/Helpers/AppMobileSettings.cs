@@ -430,14 +430,14 @@ namespace performance.Helpers
 
         #region UserPublicProfileUrl
 
-        private const string UserUserPublicProfileUrl_PropertyName = "UserPublicProfileUrl";
+        private const string UserPublicProfileUrl_PropertyName = "UserPublicProfileUrl";
 
         public static string UserPublicProfileUrl
         {
-            get { return AppSettings.GetValueOrDefault<string>(UserUserPublicProfileUrl_PropertyName, string.Empty); }
+            get { return AppSettings.GetValueOrDefault<string>(UserPublicProfileUrl_PropertyName, string.Empty); }
             set
             {
-                AppSettings.AddOrUpdateValue<string>(UserUserPublicProfileUrl_PropertyName, value);
+                AppSettings.AddOrUpdateValue<string>(UserPublicProfileUrl_PropertyName, value);
             }
         }
 
