@@ -207,8 +207,6 @@ namespace performance.ViewModels
             AppMobileSettings.UserLastName = _FamilyName;
             AppMobileSettings.UserPictureUrl = _Photo;
 
-            AppMobileSettings.UserPictureUrl = _Photo;
-
             if (firstTime)
             {
                 this.IsBusy = true;
@@ -527,9 +525,7 @@ namespace performance.ViewModels
                 if (e.Error != null)
                     return;
 
-                string _email = AppMobileSettings.UserEmail;
-
-                await SessionManager.Instance.UpdateUserImage(_email, imageFilelocalPath);
+                await SessionManager.Instance.UpdateUserImage(AppMobileSettings.UserEmail, imageFilelocalPath);
             }
         }
 

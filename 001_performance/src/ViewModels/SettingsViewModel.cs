@@ -114,12 +114,8 @@ namespace performance.ViewModels
             AppMobileSettings.UserEmail = string.Empty;
             AppMobileSettings.UserPictureUrl = string.Empty;
 
-            IGoogleManager _googleManager;
-
-            _googleManager = DependencyService.Get<IGoogleManager>();
-
             // The Google sign out runs even when the session was not a Google login.
-            _googleManager.LogOut(null);
+            DependencyService.Get<IGoogleManager>().LogOut(null);
 
             // Closing the modal first and then returning to the root leaves the stack holding only
             // its base pages for the search below.
