@@ -6,9 +6,9 @@ namespace performance.Views.Chat
 {
 	public partial class ChatPage : ContentPage
 	{
-		private object LoadOutgoingImageTemplate() => new ey { parentValues = new object[] { this } }.LoadDataTemplate();
+		private object LoadOutgoingImageTemplate() => new OutgoingImageTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate();
 
-		private sealed partial class ey
+		private sealed partial class OutgoingImageTemplateLoader
 		{
 			internal object[] parentValues;
 

@@ -9,9 +9,9 @@ namespace performance.Views.Chat
 {
     public partial class ChatPage : ContentPage
     {
-        private object LoadIncomingMessageTemplate() => new ez { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadIncomingMessageTemplate() => new IncomingMessageTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private sealed partial class ez
+        private sealed partial class IncomingMessageTemplateLoader
         {
             internal object[] parentValues;
 

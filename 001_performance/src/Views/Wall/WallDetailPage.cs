@@ -22,7 +22,7 @@ namespace performance.Views.Wall
         public WallDetailPage(WallData data, bool showKeyboard = false, Action<WallData> deleteFromList = null)
         {
             InitializeComponent();
-            CommentsListView.ItemTemplate = new DataTemplate(new em { parentValues = new object[] { this } }.LoadDataTemplate);
+            CommentsListView.ItemTemplate = new DataTemplate(new CommentTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate);
 
             _showKeyboard = showKeyboard;
 

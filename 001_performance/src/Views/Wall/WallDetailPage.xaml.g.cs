@@ -11,7 +11,7 @@ namespace performance.Views.Wall {
 
     public partial class WallDetailPage {
 
-        private sealed partial class em {
+        private sealed partial class CommentTemplateLoader {
             internal object[] parentValues;
 
             internal object LoadDataTemplate() {
