@@ -91,8 +91,8 @@ namespace performance.Views
             entryText.Focus();
         }
 
-        // The two card builders (WallPage.3 and WallPage.4) get the page and its resources from
-        // the loaders InitializeComponent sets up.
+        // The two card builders (WallPage.PublicationTemplate and WallPage.RecognitionTemplate)
+        // get the page and its resources from the loaders InitializeComponent sets up.
         private sealed partial class PublicationTemplateLoader
         {
             internal WallPage root;

@@ -160,7 +160,7 @@ namespace performance.Views.Chat {
             listMessages.SetBinding(ListView.RefreshCommandProperty, "RefreshMessagesCommand");
             listMessages.SetBinding(ListView.IsRefreshingProperty, "IsMessagesRefreshing");
             mainGrid.Children.Add(listMessages);
-            // The cells look listMessages up by name through the page (ChatPage.4).
+            // The cells look listMessages up by name through the page (OutgoingImageTemplateLoader).
             var nameScope = new Xamarin.Forms.Internals.NameScope();
             Xamarin.Forms.Internals.NameScope.SetNameScope(this, nameScope);
             ((Xamarin.Forms.Internals.INameScope)nameScope).RegisterName("listMessages", listMessages);
