@@ -10,15 +10,15 @@ namespace performance.Views.Chat
     public partial class Chat11Page : ContentPage
     {
         /// <summary>
-        /// Builds, in code, the cell layout for one incoming chat message. Bindings without an
+        /// Builds, in code, the cell layout for one incoming picture message. Bindings without an
         /// explicit source resolve against the message item set as the cell's BindingContext;
         /// command bindings reach back to the page instead.
         /// </summary>
-        private sealed class IncomingMessageTemplate
+        private sealed class IncomingImageTemplateLoader
         {
             private readonly Chat11Page page;
 
-            public IncomingMessageTemplate(Chat11Page page)
+            public IncomingImageTemplateLoader(Chat11Page page)
             {
                 this.page = page;
             }

@@ -11,11 +11,11 @@ namespace performance.Views.Chat
         /// Builds the cell template for a message the user sent. Each item must expose Message,
         /// Time, ContentType and WallPublicationId.
         /// </summary>
-        private DataTemplate ImagesCircular() 
+        private DataTemplate CreateOutgoingMessageTemplate() 
         {
             // This factory runs once per created cell, so every cell gets its own views and
             // bindings.
-            var responsiveMediaTemplate = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 var rootItemGrid = new Grid { RowSpacing = 10, ColumnSpacing = 0, Margin = new Thickness(0), Padding = new Thickness(0, 10, 0, 10) };
 
@@ -42,11 +42,11 @@ namespace performance.Views.Chat
                 // The arrow sits in the rightmost fifth. The frame below is added after it, so the
                 // frame draws on top and covers the 5 units of the arrow's 25-unit width that its
                 // 20-unit right margin leaves under it.
-                var playButtonImage = new Image { Source = "outgoingarrow", Aspect = Aspect.AspectFill, Margin = new Thickness(0), BackgroundColor = Color.Transparent, WidthRequest = 25, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
-                Grid.SetRow(playButtonImage, 0);
-                Grid.SetColumn(playButtonImage, 4);
+                var arrowImage = new Image { Source = "outgoingarrow", Aspect = Aspect.AspectFill, Margin = new Thickness(0), BackgroundColor = Color.Transparent, WidthRequest = 25, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
+                Grid.SetRow(arrowImage, 0);
+                Grid.SetColumn(arrowImage, 4);
 
-                rootItemGrid.Children.Add(playButtonImage);
+                rootItemGrid.Children.Add(arrowImage);
 
                 // Missing resource keys throw when the cell is built, not at page load.
                 var mediaFrame = new Frame { Margin = new Thickness(0, 0, 20, 0), Padding = new Thickness(10, 10, 10, 10), BackgroundColor = (Color)Application.Current.Resources["OutgoingBackgroundColor"], HasShadow = false, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, CornerRadius = 8 };
@@ -95,8 +95,6 @@ namespace performance.Views.Chat
                 // List templates expect a cell, so the grid is wrapped in a ViewCell.
                 return new ViewCell { View = rootItemGrid };
             });
-
-            return responsiveMediaTemplate;
         }
     }
 }

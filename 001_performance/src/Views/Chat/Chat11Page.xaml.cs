@@ -66,9 +66,9 @@ namespace performance.Views.Chat
         private void LoadTemplates()
         {
             var selector = (ChatTemplateSelector)Resources["chatTemplateSelector"];
-            selector.OutgoingMessageTemplate = ImagesCircular();
+            selector.OutgoingMessageTemplate = CreateOutgoingMessageTemplate();
             selector.OutgoingImageTemplate = new DataTemplate(CreateOutgoingImageCell);
-            selector.IncomingImageTemplate = new DataTemplate(new IncomingMessageTemplate(this).LoadDataTemplate);
+            selector.IncomingImageTemplate = new DataTemplate(new IncomingImageTemplateLoader(this).LoadDataTemplate);
             listMessages.GroupHeaderTemplate = new DataTemplate(CreateHeadingCell);
         }
 

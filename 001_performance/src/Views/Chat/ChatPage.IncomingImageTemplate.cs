@@ -22,7 +22,7 @@ namespace performance.Views.Chat
     }
     public partial class ChatPage : ContentPage
     {
-        private object LoadIncomingImageTemplate() => CreateIncomingMessageTemplate().CreateContent();
+        private object LoadIncomingImageTemplate() => CreateIncomingImageTemplate().CreateContent();
 
         /// <summary>
         /// Looks in the page's own resources first, then falls back to the application's. A key
@@ -41,7 +41,7 @@ namespace performance.Views.Chat
         /// The factory lambda runs once for each cell the list creates, so every view, binding and
         /// resource lookup below is repeated per message.
         /// </summary>
-        private DataTemplate CreateIncomingMessageTemplate()
+        private DataTemplate CreateIncomingImageTemplate()
         {
             return new DataTemplate(() =>
             {

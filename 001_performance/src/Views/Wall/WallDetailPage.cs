@@ -81,9 +81,9 @@ namespace performance.Views.Wall
             {
                 // Last() throws on an empty comment list, and the catch below swallows that, so an
                 // empty list simply leaves the scroll position unchanged.
-                var sortedList = (BindingContext as WallDetailViewModel)?.CommentsList?.Last();
-                if (sortedList != null)
-                    CommentsListView?.ScrollTo(sortedList, ScrollToPosition.End, animated);
+                var lastComment = (BindingContext as WallDetailViewModel)?.CommentsList?.Last();
+                if (lastComment != null)
+                    CommentsListView?.ScrollTo(lastComment, ScrollToPosition.End, animated);
             }
             catch (Exception)
             {
