@@ -22,7 +22,7 @@ namespace performance.Views.Wall
         public WallDetailPage(WallData data, bool showKeyboard = false, Action<WallData> deleteFromList = null)
         {
             InitializeComponent();
-            CommentsListView.ItemTemplate = new DataTemplate(new em { parentValues = new object[] { this } }.LoadDataTemplate);
+            CommentsListView.ItemTemplate = new DataTemplate(new CommentTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate);
 
             _showKeyboard = showKeyboard;
 
@@ -81,9 +81,9 @@ namespace performance.Views.Wall
             {
                 // Last() throws on an empty comment list, and the catch below swallows that, so an
                 // empty list simply leaves the scroll position unchanged.
-                var sortedList = (BindingContext as WallDetailViewModel)?.CommentsList?.Last();
-                if (sortedList != null)
-                    CommentsListView?.ScrollTo(sortedList, ScrollToPosition.End, animated);
+                var lastComment = (BindingContext as WallDetailViewModel)?.CommentsList?.Last();
+                if (lastComment != null)
+                    CommentsListView?.ScrollTo(lastComment, ScrollToPosition.End, animated);
             }
             catch (Exception)
             {
