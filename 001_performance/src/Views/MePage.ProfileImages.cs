@@ -16,47 +16,47 @@ namespace performance.Views
         /// </summary>
         protected override async void OnAppearing()
         {
-            MeViewModel user = BindingContext as MeViewModel;
-            if (!await user.LoadProfileAsync())
+            MeViewModel viewModel = BindingContext as MeViewModel;
+            if (!await viewModel.LoadProfileAsync())
                 return;
             Xamarin.Forms.Device.BeginInvokeOnMainThread(() => 
             {
                 // Badges fill slots in order; each earned badge shows its image and clears the
                 // lock over that slot. Slots past the badge count keep their lock.
-                if (user.Badges.Count >= 1)
+                if (viewModel.Badges.Count >= 1)
                 {
-                    firstImage.Source = user.Badges[0].Imagen;
+                    firstImage.Source = viewModel.Badges[0].Imagen;
                     candado1.Source = null;
                 }
-                if (user.Badges.Count >= 2)
+                if (viewModel.Badges.Count >= 2)
                 {
-                    secondImage.Source = user.Badges[1].Imagen;
+                    secondImage.Source = viewModel.Badges[1].Imagen;
                     candado2.Source = null;
                 }
-                if (user.Badges.Count >= 3)
+                if (viewModel.Badges.Count >= 3)
                 {
-                    thirdImage.Source = user.Badges[2].Imagen;
+                    thirdImage.Source = viewModel.Badges[2].Imagen;
                     candado3.Source = null;
                 }
-                if (user.Badges.Count >= 4)
+                if (viewModel.Badges.Count >= 4)
                 {
-                    fourthImage.Source = user.Badges[3].Imagen;
+                    fourthImage.Source = viewModel.Badges[3].Imagen;
                     candado4.Source = null;
                 }
                 // Only the first five badges are shown.
-                if (user.Badges.Count >= 5)
+                if (viewModel.Badges.Count >= 5)
                 {
-                    fifthImage.Source = user.Badges[4].Imagen;
+                    fifthImage.Source = viewModel.Badges[4].Imagen;
                     candado5.Source = null;
                 }
-                userProfileImage.Source = user.Usuario.Imagen;
+                userProfileImage.Source = viewModel.Usuario.Imagen;
                 // Each appearance adds another circle transformation, so the list grows on every
                 // visit.
                 userProfileImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
                 // The area picture and the picture of the current rank.
-                areaImage.Source = user.Usuario.ImagenArea;
+                areaImage.Source = viewModel.Usuario.ImagenArea;
                 areaImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
-                levelImage.Source = user.Usuario.RangoActual?.Imagen;
+                levelImage.Source = viewModel.Usuario.RangoActual?.Imagen;
                 levelImage.Transformations.Add(new FFImageLoading.Transformations.CircleTransformation());
             });
         }
