@@ -91,21 +91,20 @@ namespace performance.Views
 		
             if (image != null)
             {
-                var imageButton = image;
                 try
                 {
                    
-                    imageButton.Source = "pinBtnPressed";
+                    image.Source = "pinBtnPressed";
                     // Dips the key to 0.9 opacity over 50 ms, then fades back to 1 over 250 ms, so
                     // one tap shows the pressed image for about 300 ms.
-                    await Task.WhenAll(imageButton.FadeTo(0.9, 50, Easing.Linear));
-                    await Task.WhenAny(imageButton.FadeTo(1, 250, Easing.Linear));
+                    await Task.WhenAll(image.FadeTo(0.9, 50, Easing.Linear));
+                    await Task.WhenAny(image.FadeTo(1, 250, Easing.Linear));
 
                 }
                 catch (Exception) { }
                 // Restores the normal key image after the pulse, and also after any animation
                 // failure, since the catch swallows the exception and falls through to this line.
-                imageButton.Source = "pintBtn";
+                image.Source = "pintBtn";
             }
 
         }
