@@ -26,7 +26,7 @@ namespace performance.Views.Reconocimientos
             Application.Current.MainPage.SetValue(NavigationPage.BarTextColorProperty, Color.White);
             BindingContext = new PublishViewModel(recon, userData);
 
-            PropertyChanged += PublishWallPage_PropertyChanged;
+            PropertyChanged += PublishPage_PropertyChanged;
         }
 
         protected override void OnAppearing()
@@ -36,7 +36,7 @@ namespace performance.Views.Reconocimientos
             TextRecon.Focus();
         }
 
-        void PublishWallPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        void PublishPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Runs on every change of SafeAreaInsets; the bottom padding is set from the XAML's 7
             // and the inset, not added to.

@@ -14,10 +14,10 @@ namespace performance.Views.Reconocimientos
             NavigationPage.SetHasNavigationBar(this, false);
             Application.Current.MainPage.SetValue(NavigationPage.BarTextColorProperty, Color.White);
             this.BindingContext = new ViewReconocimientoViewModel(reconocimeintoData);
-            this.PropertyChanged += PublishWallPage_PropertyChanged;
+            this.PropertyChanged += ViewReconocimientoPage_PropertyChanged;
         }
 
-        private void PublishWallPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void ViewReconocimientoPage_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SafeAreaInsets")
             {
