@@ -140,9 +140,9 @@ namespace performance.Game
                 // A null base URL makes Path.Combine throw, and the catch then leaves the web view
                 // without a source.
                 var path = Path.Combine(baseUrl, "index.html");
-                var key = new UrlWebViewSource();
-                key.Url = path;
-                webView.Source = key;
+                var source = new UrlWebViewSource();
+                source.Url = path;
+                webView.Source = source;
             }
             catch (Exception) { }
         }
