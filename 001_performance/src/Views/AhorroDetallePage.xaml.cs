@@ -93,10 +93,10 @@ namespace performance.Views
                 await App.AppNavigation.RemovePopupPageAsync(this);
             });
         }
-        void ExecuteOnSubsribeCommand(string par)
+        void ExecuteOnSubsribeCommand(string url)
         {
             // Only absolute URLs open; a null, empty or relative Url does nothing.
-            if (Uri.TryCreate(par, UriKind.Absolute, out var uri))
+            if (Uri.TryCreate(url, UriKind.Absolute, out var uri))
                 Device.OpenUri(uri);
         }
 }

@@ -32,11 +32,11 @@ namespace performance.Views
             {
                 try
                 {
-                    double bef = b.Opacity;
+                    double startOpacity = b.Opacity;
                     await Task.WhenAll(b.ScaleTo(0.99, 300), b.FadeTo(0.3, 400));
                     // WhenAny returns once the shorter 300 ms scale finishes, so the fade back may
                     // still be running; the finally block then sets opacity to 1 directly.
-                    await Task.WhenAny(b.ScaleTo(1, 300), b.FadeTo(bef, 400));
+                    await Task.WhenAny(b.ScaleTo(1, 300), b.FadeTo(startOpacity, 400));
                 }
                 catch (Exception ex)
                 {

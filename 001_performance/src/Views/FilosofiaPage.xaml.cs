@@ -14,10 +14,10 @@ namespace performance.Views
         }
 
         private void HandleItemTapped(object sender, ItemTappedEventArgs e) {
-            var item = (ListView)sender;
+            var listView = (ListView)sender;
             // Drops the row highlight and, through the TwoWay binding, nulls the view model's
             // SelectedItem.
-            item.SelectedItem = null;
+            listView.SelectedItem = null;
         }
 
     }
