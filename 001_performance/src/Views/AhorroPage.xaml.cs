@@ -15,7 +15,7 @@ namespace performance.Views
         }
 
         /// <summary>
-        /// Clears the selection so the same row can be tapped again; nothing in the shown XAML
+        /// Clears the selection so the same row can be tapped again; nothing in AhorroPage.xaml
         /// attaches this handler.
         /// </summary>
         void HandleItemTapped(object sender, ItemTappedEventArgs e)
