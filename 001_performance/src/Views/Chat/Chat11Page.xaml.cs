@@ -32,7 +32,7 @@ namespace performance.Views.Chat
             BindingContext = new Chat11ViewModel(userConversation);
             NavigationPage.SetHasNavigationBar(this, false);
             (BindingContext as Chat11ViewModel).NotifyScrollToBottom += Handle_NotifyScrollToBottom;
-            PropertyChanged += PublishWallPage_PropertyChanged;
+            PropertyChanged += Chat11Page_PropertyChanged;
             // The keyboard focus messages are only subscribed on Android; iOS never listens for
             // them.
             if (Device.RuntimePlatform == "Android")
@@ -51,7 +51,7 @@ namespace performance.Views.Chat
             BindingContext = new Chat11ViewModel(userid);
             NavigationPage.SetHasNavigationBar(this, false);
             (BindingContext as Chat11ViewModel).NotifyScrollToBottom += Handle_NotifyScrollToBottom;
-            PropertyChanged += PublishWallPage_PropertyChanged;
+            PropertyChanged += Chat11Page_PropertyChanged;
             if (Device.RuntimePlatform == "Android")
             {
                 _isWasFirstResponder = false;
@@ -120,7 +120,7 @@ namespace performance.Views.Chat
             }
         }
 
-        private void PublishWallPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void Chat11Page_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SafeAreaInsets")
             {

@@ -27,7 +27,7 @@ namespace performance.Views.Chat
             NavigationPage.SetHasNavigationBar(this, false);
             (BindingContext as ChatViewModel).NotifyScrollToBottom += Handle_NotifyScrollToBottom;
             // Watches page properties to catch changes to SafeAreaInsets.
-            PropertyChanged += PublishWallPage_PropertyChanged;
+            PropertyChanged += ChatPage_PropertyChanged;
 
             if (Device.RuntimePlatform == Device.Android)
             {
@@ -85,7 +85,7 @@ namespace performance.Views.Chat
             {
             }
         }
-        private void PublishWallPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void ChatPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SafeAreaInsets")
             {

@@ -19,10 +19,10 @@ namespace performance.Views.Wall {
 
 			this.BindingContext = new ViewPublicationViewModel(wallData);
 			// Insets arrive later as a property change, so the layout is adjusted in that handler.
-			this.PropertyChanged += this.PublishWallPage_PropertyChanged;
+			this.PropertyChanged += this.ViewPublicationPage_PropertyChanged;
 		}
 
-		private void PublishWallPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+		private void ViewPublicationPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
 			if (e.PropertyName == "SafeAreaInsets") {
 				Thickness SafeAreaInsets = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SafeAreaInsets(On< Xamarin.Forms.PlatformConfiguration.iOS>());
 				if (Device.RuntimePlatform == "iOS") {
